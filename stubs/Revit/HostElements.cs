@@ -1,0 +1,115 @@
+// Stand-in for the host (Revit API 2021): the element classes of a building model. Their
+// properties read the element's parameters and location.
+using System;
+using System.Xml.Linq;
+using Autodesk.Revit.DB.Architecture;
+using Autodesk.Revit.DB.Mechanical;
+
+namespace Autodesk.Revit.DB
+{
+    public class WallType : ElementType
+    {
+        public WallKind Kind { get; set; } = WallKind.Basic;
+        public double Width { get { return this.LookupParameter("Width")?.AsDouble() ?? 0; } }
+    }
+
+    public class Wall : Element
+    {
+        public WallType WallType { get { return Document.GetElement(TypeId) as WallType; } }
+        public double Width { get { return WallType?.Width ?? 0; } }
+        public bool Flipped { get; set; }
+
+        /// <summary>The exterior side: left of the location line's direction, or right when flipped.</summary>
+        public XYZ Orientation
+        {
+            get
+            {
+                var line = (Location as LocationCurve)?.Curve as Line;
+                if (line == null) return XYZ.BasisY;
+                var o = XYZ.BasisZ.CrossProduct(line.Direction);
+                return Flipped ? -o : o;
+            }
+        }
+    }
+
+    public class FloorType : ElementType { }
+    public class Floor : Element { public FloorType FloorType { get { return Document.GetElement(TypeId) as FloorType; } } }
+    public class RoofType : ElementType { }
+    public class RoofBase : Element { public RoofType RoofType { get { return Document.GetElement(TypeId) as RoofType; } } }
+    public class Ceiling : Element { }
+    public class Phase : Element { }
+    public class Family : Element { }
+
+    public class FamilySymbol : ElementType
+    {
+        public Family Family { get; set; }
+    }
+
+    public class Instance : Element { }
+
+    public class FamilyInstance : Instance
+    {
+        public FamilySymbol Symbol { get { return Document.GetElement(TypeId) as FamilySymbol; } }
+        public Element Host { get; set; }
+        public Space Space { get { return Document.GetElement(SpaceId) as Space; } }
+        internal ElementId SpaceId { get; set; } = ElementId.InvalidElementId;
+        public double Rotation { get { return (Location as LocationPoint)?.Rotation ?? 0; } }
+        public XYZ FacingOrientation { get { return new XYZ(-Math.Sin(Rotation), Math.Cos(Rotation), 0); } }
+        public XYZ HandOrientation { get { return new XYZ(Math.Cos(Rotation), Math.Sin(Rotation), 0); } }
+    }
+
+    public class SpatialElement : Element
+    {
+        public string Number { get { return get_Parameter(BuiltInParameter.ROOM_NUMBER)?.AsString() ?? ""; } }
+        public override string Name
+        {
+            get { return get_Parameter(BuiltInParameter.ROOM_NAME)?.AsString() ?? base.Name; }
+            set { base.Name = value; }
+        }
+        public double Area { get { return get_Parameter(BuiltInParameter.ROOM_AREA)?.AsDouble() ?? 0; } }
+        public double Volume { get { return get_Parameter(BuiltInParameter.ROOM_VOLUME)?.AsDouble() ?? 0; } }
+        public Level Level { get { return Document.GetElement(LevelId) as Level; } }
+    }
+
+    public static partial class ModelFile
+    {
+        static partial void ReadSpecial(Element element, XElement node)
+        {
+            switch (element)
+            {
+                case WallType wallType when node.Attribute("kind") != null:
+                    wallType.Kind = (WallKind)Enum.Parse(typeof(WallKind), (string)node.Attribute("kind"));
+                    break;
+                case Wall wall:
+                    wall.Flipped = (bool?)node.Attribute("flipped") ?? false;
+                    break;
+                case FamilyInstance instance:
+                    if (node.Attribute("host") != null) instance.Host = element.Document.GetElement(new ElementId((int)node.Attribute("host")));
+                    if (node.Attribute("space") != null) instance.SpaceId = new ElementId((int)node.Attribute("space"));
+                    if (instance.Location is LocationPoint point) point.Rotation = Number(node, "rotation") * Math.PI / 180;
+                    break;
+                case Space space when node.Attribute("room") != null:
+                    space.RoomId = new ElementId((int)node.Attribute("room"));
+                    break;
+            }
+        }
+    }
+}
+
+namespace Autodesk.Revit.DB.Architecture
+{
+    public class Room : SpatialElement
+    {
+        public Room() { Category = Category.GetCategory(BuiltInCategory.OST_Rooms); }
+    }
+}
+
+namespace Autodesk.Revit.DB.Mechanical
+{
+    public class Space : SpatialElement
+    {
+        public Space() { Category = Category.GetCategory(BuiltInCategory.OST_MEPSpaces); }
+        internal ElementId RoomId { get; set; } = ElementId.InvalidElementId;
+        public Room Room { get { return Document.GetElement(RoomId) as Room; } }
+    }
+}
