@@ -16,6 +16,7 @@ namespace BuildingEnergyHost
         public static readonly string PluginFolder = Path.GetDirectoryName(typeof(BraviRix.Revit.BuildingEnergy.CurrentPackage).Assembly.Location);
 
         private Dictionary<Parameter, string> before = new Dictionary<Parameter, string>();
+        private List<Element> elementsBefore = new List<Element>();
 
         public Host(string modelPath, string libraryPath = null)
         {
@@ -32,6 +33,7 @@ namespace BuildingEnergyHost
         {
             UiApp.ActiveUIDocument.Selection.SetElementIds(selectedIds.Select(i => new ElementId(i)).ToList());
             before = AllParameters().ToDictionary(p => p, p => p.AsValueString());
+            elementsBefore = Document.Elements.ToList();
             var type = typeof(BraviRix.Revit.BuildingEnergy.CurrentPackage).Assembly.GetType("BraviRix.Revit.BuildingEnergy.Commands." + commandName, true);
             var command = (IExternalCommand)Activator.CreateInstance(type);
             string message = "";
@@ -43,10 +45,11 @@ namespace BuildingEnergyHost
             return Document.Elements.SelectMany(e => e.Parameters.Cast<Parameter>());
         }
 
-        /// <summary>Each parameter whose value differs from before the run: "id name: old -> new".</summary>
+        /// <summary>Each element added or deleted, and each parameter whose value differs from before the run: "id name: old -> new".</summary>
         public List<string> Changes()
         {
-            var changes = new List<string>();
+            var changes = Document.Elements.Except(elementsBefore).Select(e => string.Format("{0} {1} added", e.Id, e.GetType().Name))
+                .Concat(elementsBefore.Except(Document.Elements).Select(e => string.Format("{0} {1} deleted", e.Id, e.GetType().Name))).ToList();
             foreach (var p in AllParameters())
             {
                 string now = p.AsValueString();

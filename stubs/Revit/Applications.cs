@@ -17,6 +17,7 @@ namespace Autodesk.Revit.ApplicationServices
     {
         public Autodesk.Revit.Creation.Application Create { get; } = new Autodesk.Revit.Creation.Application();
         public string Language { get; set; } = "English_USA";
+        public ProductType Product { get; set; } = ProductType.Revit;
         public string VersionNumber { get { return "2021"; } }
         public string SharedParametersFilename { get; set; } = "";
 

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class Element : IDisposable
+    public partial class Element : IDisposable
     {
         internal List<Parameter> parameters = new List<Parameter>();
         private string name;

@@ -38,6 +38,7 @@ namespace Autodesk.Revit.DB
     public class RoofBase : Element { public RoofType RoofType { get { return Document.GetElement(TypeId) as RoofType; } } }
     public class Ceiling : Element { }
     public class Phase : Element { }
+    public class ReferencePlane : Element { }
     public class Family : Element { }
 
     public class FamilySymbol : ElementType
@@ -52,7 +53,8 @@ namespace Autodesk.Revit.DB
         public FamilySymbol Symbol { get { return Document.GetElement(TypeId) as FamilySymbol; } }
         public Element Host { get; set; }
         public Space Space { get { return Document.GetElement(SpaceId) as Space; } }
-        internal ElementId SpaceId { get; set; } = ElementId.InvalidElementId;
+        /// <summary>The space the instance stands in (the host's part: loading).</summary>
+        public ElementId SpaceId { get; set; } = ElementId.InvalidElementId;
         public double Rotation { get { return (Location as LocationPoint)?.Rotation ?? 0; } }
         public XYZ FacingOrientation { get { return new XYZ(-Math.Sin(Rotation), Math.Cos(Rotation), 0); } }
         public XYZ HandOrientation { get { return new XYZ(Math.Cos(Rotation), Math.Sin(Rotation), 0); } }
