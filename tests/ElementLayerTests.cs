@@ -32,7 +32,7 @@ namespace BuildingEnergy.Tests
             var doc = Model();
             var walls = new ElementsProviderOfType(typeof(Wall)).Provide(doc);
             Assert.Equal(new[] { 100 }, walls.Select(w => w.Id.IntegerValue));
-            Assert.Empty(new ElementsProviderOfType(typeof(FamilyInstance)).Provide(doc));
+            Assert.Empty(new ElementsProviderOfType(typeof(Floor)).Provide(doc));
         }
 
         [Fact]
