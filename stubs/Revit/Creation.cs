@@ -89,3 +89,21 @@ namespace Autodesk.Revit.ApplicationServices
 {
     public enum ProductType { Unknown, Revit, MEP, Architecture, Structure }
 }
+
+namespace Autodesk.Revit.DB
+{
+    /// <summary>An element id that may point into a linked document.</summary>
+    public class LinkElementId
+    {
+        public LinkElementId(ElementId hostElementId)
+        {
+            HostElementId = hostElementId;
+            LinkInstanceId = ElementId.InvalidElementId;
+            LinkedElementId = ElementId.InvalidElementId;
+        }
+
+        public ElementId HostElementId { get; }
+        public ElementId LinkInstanceId { get; }
+        public ElementId LinkedElementId { get; }
+    }
+}

@@ -1,6 +1,7 @@
 // Stand-in for the host (Revit API 2021): the element classes of a building model. Their
 // properties read the element's parameters and location.
 using System;
+using System.Linq;
 using System.Xml.Linq;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.Mechanical;
@@ -113,5 +114,51 @@ namespace Autodesk.Revit.DB.Mechanical
         public Space() { Category = Category.GetCategory(BuiltInCategory.OST_MEPSpaces); }
         internal ElementId RoomId { get; set; } = ElementId.InvalidElementId;
         public Room Room { get { return Document.GetElement(RoomId) as Room; } }
+    }
+}
+
+namespace Autodesk.Revit.DB.Plumbing
+{
+    public class Pipe : Element { }
+}
+
+namespace Autodesk.Revit.DB
+{
+    /// <summary>A linked model; the stand-in document holds none, so it shows no document.</summary>
+    public class RevitLinkInstance : Instance
+    {
+        public Document GetLinkDocument() { return null; }
+    }
+
+    public partial class Document
+    {
+        /// <summary>The space whose energy model encloses the point (by the bounding box of its surfaces).</summary>
+        public Mechanical.Space GetSpaceAtPoint(XYZ point, Phase phase)
+        {
+            var room = SpatialElementAt(point);
+            return room as Mechanical.Space ?? Elements.OfType<Mechanical.Space>().FirstOrDefault(s => s.Room != null && s.Room == room);
+        }
+
+        public Architecture.Room GetRoomAtPoint(XYZ point, Phase phase)
+        {
+            var spatial = SpatialElementAt(point);
+            return spatial as Architecture.Room ?? (spatial as Mechanical.Space)?.Room;
+        }
+
+        private SpatialElement SpatialElementAt(XYZ point)
+        {
+            if (EnergyModelSource == null) return null;
+            foreach (var s in EnergyModelSource.Elements("Space"))
+            {
+                var points = s.Descendants("Point").Select(p => ModelFile.Point(p)).ToList();
+                if (points.Count == 0) continue;
+                const double e = 1e-6;
+                if (point.X >= points.Min(p => p.X) - e && point.X <= points.Max(p => p.X) + e
+                    && point.Y >= points.Min(p => p.Y) - e && point.Y <= points.Max(p => p.Y) + e
+                    && point.Z >= points.Min(p => p.Z) - e && point.Z <= points.Max(p => p.Z) + e)
+                    return GetElement(new ElementId((int)s.Attribute("room"))) as SpatialElement;
+            }
+            return null;
+        }
     }
 }

@@ -8,3 +8,13 @@ namespace Ac.AppApi.Controllers.Interfaces
         Result Start(UIApplication uiApp);
     }
 }
+
+namespace Ac
+{
+    /// <summary>The analytic surface types the maker's framework names, as the host's surface types.</summary>
+    public static class AnalyticalSurfaceTypes
+    {
+        public const Autodesk.Revit.DB.Analysis.EnergyAnalysisSurfaceType ExtWall = Autodesk.Revit.DB.Analysis.EnergyAnalysisSurfaceType.ExteriorWall;
+        public const Autodesk.Revit.DB.Analysis.EnergyAnalysisSurfaceType Roof = Autodesk.Revit.DB.Analysis.EnergyAnalysisSurfaceType.Roof;
+    }
+}

@@ -15,7 +15,7 @@ using BraviRix.Geometry;
 using BraviRix.Utilities.MessageViewer;
 using BraviRix.ElementUtils;
 using BraviRix.Revit.UnitUtilities;
-using acEnergyAnalysisDetailModel;
+using static BraviRix.Revit.BuildingEnergy.Analysis.acEnergyAnalysisDetailModel;
 using BraviRix.Revit.Extentions.Energy;
 
 namespace BraviRix.Revit.BuildingEnergy.Analysis

@@ -49,8 +49,8 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
             if (resultType == IsCalculator.ResultType.SOP)  //suncobrani
             {
                 double Uvalue = this.GetUvalue(baseElement);
-                double Rse = this.Get_Rse(baseElement);
-                double alpha = this.Get_alpha(baseElement);
+                double Rse = Get_Rse(baseElement);
+                double alpha = Get_alpha(baseElement);
                 double Ff1 = Get_Ff1(Inclination);
                 double DeltaTetaSSm = 45;
                 // Opaque gain uses absorbed radiation minus sky radiation loss, with a fixed 45 K

@@ -20,7 +20,7 @@ namespace BraviRix.Revit.BuildingEnergy.Commands
 		{
          	// App-domain setup needs the current language, product names and help address before
          	// the culture is reset below.
-         	BraviRix.Utilities.AppDomainUtils.ConfigAppDomain.InitAppDomain(Ac.Mui.Localization.Language ,Resources.ApplicationData_ProductC18,Resources.ApplicationData_SubProductC18,cEHelp.GetHelpURL());
+         	BraviRix.Utilities.AppDomainUtils.ConfigAppDomain.InitAppDomain(Ac.Mui.Localization.Language ,Properties.Resources.ApplicationData_ProductC18,Properties.Resources.ApplicationData_SubProductC18,cEHelp.GetHelpURL());
          	// The culture is restored before the language is chosen, so the next line starts from
          	// the original culture.
          	Ac.Mui.Utils.Culture.ResetCurrentCultureToOriginal();

@@ -68,6 +68,11 @@ namespace BraviRix.ElementUtils
             return e.Document.GetElement(e.GetTypeId());
         }
 
+        public static ElementType GetObjectTypeAsElementType(this Element e)
+        {
+            return GetObjectTypeAsElement(e) as ElementType;
+        }
+
         public static Level Level(this Element e)
         {
             return e?.Document.GetElement(e.LevelId) as Level;
@@ -92,6 +97,20 @@ namespace BraviRix.ElementUtils
         {
             if (subTransaction != null && subTransaction.GetStatus() == TransactionStatus.Started)
                 subTransaction.RollBack();
+        }
+    }
+}
+
+namespace BraviRix.ElementUtils
+{
+    public static class DocumentInfo
+    {
+        /// <summary>
+        /// The document a link instance shows; null for any other instance.
+        /// </summary>
+        public static Autodesk.Revit.DB.Document GetLinkedDocument(Autodesk.Revit.DB.Instance instance)
+        {
+            return (instance as Autodesk.Revit.DB.RevitLinkInstance)?.GetLinkDocument();
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -6,7 +5,7 @@ namespace BraviRix.Utilities
 {
     public static class CollectionUtils
     {
-        public static bool IsNullOrEmptyIList(IList list)
+        public static bool IsNullOrEmptyIList<T>(System.Collections.Generic.IList<T> list)
         {
             return list == null || list.Count == 0;
         }

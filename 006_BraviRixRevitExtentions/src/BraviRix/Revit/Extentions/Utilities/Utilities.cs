@@ -97,3 +97,18 @@ namespace BraviRix.Revit.Extentions.Utilities
         }
     }
 }
+
+namespace BraviRix.Revit.Extentions.Utilities
+{
+    public static class ProgressUtilities
+    {
+        /// <summary>
+        /// Opens the progress window again with the status text.
+        /// </summary>
+        public static void Show(string message)
+        {
+            Ac.ProgressBar.Progress.Show(Ac.ProgressBar.Progress.Title, true);
+            Ac.ProgressBar.Progress.SetStatus(message);
+        }
+    }
+}

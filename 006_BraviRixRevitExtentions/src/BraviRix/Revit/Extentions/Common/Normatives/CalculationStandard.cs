@@ -1,7 +1,9 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Linq;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 using BraviRix.ElementUtils;
 
 namespace BraviRix.Revit.Extentions.Common.Normatives
@@ -43,10 +45,13 @@ namespace BraviRix.Revit.Extentions.Common.Normatives
         }
     }
 
+    /// <summary>
+    /// The normative tables of the project's standard in the library.
+    /// </summary>
     public class NormativeData
     {
         /// <summary>
-        /// Prefix of the tables of monthly values (one row, columns name01..name12 or per row).
+        /// Prefix of the tables of monthly values: one row, columns name01 to name12.
         /// </summary>
         public static string PV_A_FileNamePrefix = "PV_A_";
 
@@ -54,5 +59,52 @@ namespace BraviRix.Revit.Extentions.Common.Normatives
         /// Prefix of the tables of calculation parameters offered for the project information.
         /// </summary>
         public static string CP_FileNamePrefix = "CP_";
+
+        private readonly Document _document;
+        private readonly string _directory;
+        private DataTable _table;
+        private string _parameterName;
+
+        public NormativeData(UIApplication uiApp, string libraryLocation)
+        {
+            _document = uiApp.ActiveUIDocument.Document;
+            string normatives = CalculationStandard.GetNormativeLibraryPath(libraryLocation);
+            string folder = CalculationStandard.GetDirectory(_document, normatives, true, true);
+            _directory = folder == null ? null : Path.Combine(normatives, folder);
+        }
+
+        /// <summary>
+        /// The monthly table of the parameter; null when it is missing, unreadable or has not
+        /// exactly one row.
+        /// </summary>
+        public static NormativeData Init_PV_A(UIApplication uiApp, string libraryLocation, string parameterName)
+        {
+            var data = new NormativeData(uiApp, libraryLocation);
+            data._parameterName = parameterName;
+            data._table = data.GetDataTableByCalculationParameterName(PV_A_FileNamePrefix, parameterName);
+            if (data._table == null || data._table.Rows.Count != 1 || !data._table.Columns.Contains(parameterName + "01"))
+                return null;
+            return data;
+        }
+
+        /// <summary>
+        /// The value of the month, 1 to 12.
+        /// </summary>
+        public double GetMonthValue(int month)
+        {
+            return Convert.ToDouble(_table.Rows[0][_parameterName + string.Format("{0:00}", month)], System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        public string GetFileNameByCalculationParameterName(string prefix, string parameterName)
+        {
+            if (_directory == null) return null;
+            return Controls.DataReaderData.FileNameInfoData.GetFileNameByCalculationParameterName(_directory, "*.txt", prefix, parameterName);
+        }
+
+        public DataTable GetDataTableByCalculationParameterName(string prefix, string parameterName)
+        {
+            string file = GetFileNameByCalculationParameterName(prefix, parameterName);
+            return file == null ? null : new Controls.DataReaderData(_document, file).ToDataTable(_document);
+        }
     }
 }
