@@ -63,7 +63,8 @@ namespace BuildingEnergyHost
 
     /// <summary>
     /// The user in front of the dialogs: each dialog the command opens is handed to the answer
-    /// (which may fill it in and press a button) and closed when it is still open.
+    /// (which may fill it in and press a button); without an answer its default button is
+    /// pressed. A dialog still open after that is closed.
     /// </summary>
     public class DialogAnswerer : IDisposable
     {
@@ -85,7 +86,11 @@ namespace BuildingEnergyHost
             {
                 Seen.Add(form.Text);
                 Console.WriteLine("[Dialog] " + form.Text);
-                if (answer == null || !answer(form))
+                if (answer == null && form.AcceptButton != null)
+                    form.AcceptButton.PerformClick();
+                else if (answer == null || !answer(form))
+                    form.Close();
+                if (form.Visible && answer == null)
                     form.Close();
             }
         }
@@ -100,12 +105,12 @@ namespace BuildingEnergyHost
         {
             if (args.Length < 2)
             {
-                Console.WriteLine("usage: BuildingEnergyHost.exe MODEL.xml COMMAND [ELEMENT_ID...] [--close-dialogs]");
+                Console.WriteLine("usage: BuildingEnergyHost.exe MODEL.xml COMMAND [ELEMENT_ID...] [--confirm-dialogs]");
                 return 2;
             }
             var host = new Host(args[0]);
             var ids = args.Skip(2).Where(a => !a.StartsWith("--")).Select(int.Parse).ToArray();
-            using (args.Contains("--close-dialogs") ? new DialogAnswerer() : null)
+            using (args.Contains("--confirm-dialogs") ? new DialogAnswerer() : null)
             {
                 Result result = host.Run(args[1], ids);
                 Console.WriteLine("Result: " + result);

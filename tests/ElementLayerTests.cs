@@ -52,11 +52,12 @@ namespace BuildingEnergy.Tests
         }
 
         [Fact]
-        public void LineComparerMergesLinesWithTheSameEndsInTheSameOrder()
+        public void LineComparerMergesLinesWithTheSameEndsInEitherOrder()
         {
             XYZ a = new XYZ(0, 0, 0), b = new XYZ(1, 2, 0);
             var lines = new[] { Line.CreateBound(a, b), Line.CreateBound(new XYZ(0, 0, 0), new XYZ(1, 2, 0)), Line.CreateBound(b, a) };
-            Assert.Equal(2, lines.Distinct(new LineComparer()).Count());
+            Assert.Single(lines.Distinct(new LineComparer()));
+            Assert.Equal(2, lines.Concat(new[] { Line.CreateBound(a, new XYZ(1, 2, 1)) }).Distinct(new LineComparer()).Count());
         }
 
         [Fact]

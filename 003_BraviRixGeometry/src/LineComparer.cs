@@ -10,8 +10,8 @@ namespace BraviRix.Geometry
         {
             try
             {
-                // Hash comes from both endpoint strings concatenated in order 0 then 1.
-                return (CurveUtils.GetEndPoint(obj, 0).ToString() + CurveUtils.GetEndPoint(obj, 1).ToString()).GetHashCode();
+                // Hash comes from both endpoint strings, in either order, as equality takes them.
+                return CurveUtils.GetEndPoint(obj, 0).ToString().GetHashCode() ^ CurveUtils.GetEndPoint(obj, 1).ToString().GetHashCode();
             }
             catch {}
             // Reached only if reading an endpoint throws.

@@ -148,6 +148,7 @@ namespace Autodesk.Revit.DB
                 case ParameterType.ElectricalPower: unit = DisplayUnitType.DUT_WATTS; break;
                 case ParameterType.HVACPowerDensity: unit = DisplayUnitType.DUT_WATTS_PER_SQUARE_METER; break;
                 case ParameterType.HVACAirflow: unit = DisplayUnitType.DUT_CUBIC_METERS_PER_HOUR; break;
+                case ParameterType.Energy: unit = DisplayUnitType.DUT_KILOWATT_HOURS; break;
             }
         }
     }

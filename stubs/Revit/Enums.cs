@@ -57,7 +57,7 @@ namespace Autodesk.Revit.DB
     {
         Invalid = 0, Text = 1, Integer = 2, Number = 3, Length = 4, Area = 5, Volume = 6, Angle = 7,
         YesNo = 10, HVACTemperature = 110, HVACPower = 104, HVACAirflow = 106, HVACPowerDensity = 109,
-        ElectricalPower = 140,
+        ElectricalPower = 140, Energy = 150,
     }
 
     public enum UnitType

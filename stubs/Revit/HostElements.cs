@@ -20,6 +20,19 @@ namespace Autodesk.Revit.DB
         public double Width { get { return WallType?.Width ?? 0; } }
         public bool Flipped { get; set; }
 
+        /// <summary>The box of the location line.</summary>
+        public override BoundingBoxXYZ get_BoundingBox(View view)
+        {
+            var curve = (Location as LocationCurve)?.Curve;
+            if (curve == null) return null;
+            XYZ a = curve.GetEndPoint(0), b = curve.GetEndPoint(1);
+            return new BoundingBoxXYZ
+            {
+                Min = new XYZ(Math.Min(a.X, b.X), Math.Min(a.Y, b.Y), Math.Min(a.Z, b.Z)),
+                Max = new XYZ(Math.Max(a.X, b.X), Math.Max(a.Y, b.Y), Math.Max(a.Z, b.Z))
+            };
+        }
+
         /// <summary>The exterior side: left of the location line's direction, or right when flipped.</summary>
         public XYZ Orientation
         {
@@ -111,7 +124,12 @@ namespace Autodesk.Revit.DB.Mechanical
 {
     public class Space : SpatialElement
     {
-        public Space() { Category = Category.GetCategory(BuiltInCategory.OST_MEPSpaces); }
+        public Space()
+        {
+            Category = Category.GetCategory(BuiltInCategory.OST_MEPSpaces);
+            AddBuiltIn(BuiltInParameter.ROOM_HEAT_LOAD, StorageType.Double, DisplayUnitType.DUT_WATTS, null, false);
+            AddBuiltIn(BuiltInParameter.ROOM_COOL_LOAD, StorageType.Double, DisplayUnitType.DUT_WATTS, null, false);
+        }
         internal ElementId RoomId { get; set; } = ElementId.InvalidElementId;
         public Room Room { get { return Document.GetElement(RoomId) as Room; } }
     }

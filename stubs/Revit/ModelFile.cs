@@ -16,6 +16,8 @@ namespace Autodesk.Revit.DB
         {
             XElement root = XElement.Load(path);
             var document = new Document { Title = (string)root.Attribute("title") ?? "Project", PathName = path };
+            foreach (XElement binding in root.Elements("Binding"))
+                ReadBinding(document, binding);
             ReadParameters(root.Element("ProjectInformation"), document.ProjectInformation);
             foreach (XElement node in root.Elements().Where(e => e.Name == "Level" || e.Name == "ElementType" || e.Name == "Element"))
                 ReadElement(document, node);
@@ -61,6 +63,19 @@ namespace Autodesk.Revit.DB
             if (curve != null) element.Location = new LocationCurve(Line.CreateBound(Point(curve, "1"), Point(curve, "2")));
             ReadParameters(node, element);
             ReadSpecial(element, node);
+        }
+
+        /// <summary>A parameter bound to categories: name, type, categories (space-separated), type="true" for a type binding.</summary>
+        private static void ReadBinding(Document document, XElement node)
+        {
+            var type = (ParameterType)Enum.Parse(typeof(ParameterType), (string)node.Attribute("type") ?? "Text");
+            var categories = new CategorySet();
+            foreach (string c in ((string)node.Attribute("categories")).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                categories.Insert(Category.GetCategory((BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), c)));
+            Binding binding = (bool?)node.Attribute("typeBinding") == true ? (Binding)new TypeBinding(categories) : new InstanceBinding(categories);
+            document.openTransactions.Push(node);
+            document.ParameterBindings.Insert(new InternalDefinition((string)node.Attribute("name"), type), binding, BuiltInParameterGroup.PG_ENERGY_ANALYSIS);
+            document.openTransactions.Pop();
         }
 
         static partial void ReadSpecial(Element element, XElement node);

@@ -39,12 +39,13 @@ namespace BraviRix.Geometry
     public static class LineUtils
     {
         /// <summary>
-        /// True when both lines start at the same point and end at the same point.
+        /// True when the lines have the same two end points, in either order.
         /// </summary>
         public static bool AreLinesEqual(Line a, Line b)
         {
-            return a.GetEndPoint(0).IsAlmostEqualTo(b.GetEndPoint(0), GeometryTolerance.Length)
-                && a.GetEndPoint(1).IsAlmostEqualTo(b.GetEndPoint(1), GeometryTolerance.Length);
+            XYZ a0 = a.GetEndPoint(0), a1 = a.GetEndPoint(1), b0 = b.GetEndPoint(0), b1 = b.GetEndPoint(1);
+            return (a0.IsAlmostEqualTo(b0, GeometryTolerance.Length) && a1.IsAlmostEqualTo(b1, GeometryTolerance.Length))
+                || (a0.IsAlmostEqualTo(b1, GeometryTolerance.Length) && a1.IsAlmostEqualTo(b0, GeometryTolerance.Length));
         }
 
         /// <summary>

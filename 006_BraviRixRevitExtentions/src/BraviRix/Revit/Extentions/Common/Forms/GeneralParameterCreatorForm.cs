@@ -36,6 +36,7 @@ namespace BraviRix.Revit.Extentions.Common.Forms
             Controls.Add(dataReader);
             Controls.Add(buttons);
             CancelButton = cancel;
+            AcceptButton = ok;
             Load += (s, e) => dataReader.LoadData(_uiApp.ActiveUIDocument.Document);
         }
 
