@@ -31,8 +31,8 @@ namespace BuildingEnergy.Tests
         {
             var doc = Model();
             var walls = new ElementsProviderOfType(typeof(Wall)).Provide(doc);
-            Assert.Equal(new[] { 100 }, walls.Select(w => w.Id.IntegerValue));
-            Assert.Empty(new ElementsProviderOfType(typeof(Floor)).Provide(doc));
+            Assert.Equal(new[] { 100, 101, 102, 103, 104, 105 }, walls.Select(w => w.Id.IntegerValue));
+            Assert.Empty(new ElementsProviderOfType(typeof(Ceiling)).Provide(doc));
         }
 
         [Fact]

@@ -1,5 +1,10 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Autodesk.Revit.DB;
 using BuildingEnergyHost;
 using Xunit;
 
@@ -28,6 +33,29 @@ namespace BuildingEnergy.Tests
         public static Host SampleHost()
         {
             return new Host(Model("SampleModel.xml"));
+        }
+
+        /// <summary>Opens the model after the edit of its file.</summary>
+        public static Host Open(string name, Action<XElement> edit, string libraryPath = null)
+        {
+            XElement root = XElement.Load(Model(name));
+            edit(root);
+            string path = Path.Combine(Path.GetTempPath(), "be-" + Guid.NewGuid().ToString("N") + ".xml");
+            root.Save(path);
+            return new Host(path, libraryPath);
+        }
+
+        /// <summary>The parameter's value in display units (metres, C, W, kWh).</summary>
+        public static double Value(Host host, int id, string name)
+        {
+            Element e = host.Document.GetElement(new ElementId(id));
+            Parameter p = e.LookupParameter(name) ?? e.get_Parameter((BuiltInParameter)Enum.Parse(typeof(BuiltInParameter), name));
+            return double.Parse(p.AsValueString(), CultureInfo.InvariantCulture);
+        }
+
+        public static T Find<T>(Form form, string name) where T : Control
+        {
+            return form.Controls.Find(name, true).OfType<T>().First();
         }
     }
 }
