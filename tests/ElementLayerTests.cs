@@ -111,5 +111,22 @@ namespace BuildingEnergy.Tests
             Assert.Equal(dialogs + 1, TaskDialog.Shown.Count);
             Assert.Equal("Committed 7", Run(new FailureMessage(new FailureDefinitionId(System.Guid.NewGuid()))));
         }
+    
+        [Fact]
+        public void DebugCommandDrawsTheSelectedInstancesFacingAndHandVectors()
+        {
+            var host = TestSupport.SampleHost();
+            Assert.Equal(Result.Succeeded, host.Run("cvzDebug", 400));
+            var lines = host.Document.Elements.OfType<ModelCurve>().Select(c => c.GeometryCurve).ToList();
+            Assert.Equal(2, lines.Count);
+            var window = (FamilyInstance)host.Document.GetElement(new ElementId(400));
+            Assert.True(lines[0].GetEndPoint(0).IsAlmostEqualTo(((LocationPoint)window.Location).Point));
+            Assert.True(((Line)lines[0]).Direction.IsAlmostEqualTo(new XYZ(0, -1, 0), 1e-9));
+            Assert.True(((Line)lines[1]).Direction.IsAlmostEqualTo(new XYZ(-1, 0, 0), 1e-9));
+
+            var nothing = TestSupport.SampleHost();
+            Assert.Equal(Result.Succeeded, nothing.Run("cvzDebug"));
+            Assert.Empty(nothing.Changes());
+        }
     }
 }
