@@ -180,3 +180,8 @@ namespace Autodesk.Revit.DB
         }
     }
 }
+
+namespace Autodesk.Revit.DB.Structure
+{
+    public enum StructuralType { NonStructural, Beam, Brace, Column, Footing }
+}

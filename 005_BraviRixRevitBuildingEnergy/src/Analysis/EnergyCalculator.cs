@@ -96,6 +96,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 			_uiApp = uiApp;
 			_document = uiApp.ActiveUIDocument.Document;
 			_tetaCalculationMethod = tetaCalculationMethod;
+			_spaces = EnergyAnalysisDetailModel.GetMainEnergyAnalysisDetailModel(_document)?.GetAnalyticalSpaces();
 		}
 		public EnergyCalculator(UIApplication uiApp, agaEnergyData energyData, TetaCalculationMethodEnum tetaCalculationMethod)
 			: this(uiApp, tetaCalculationMethod)

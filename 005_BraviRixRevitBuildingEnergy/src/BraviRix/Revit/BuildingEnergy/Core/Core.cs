@@ -1,10 +1,19 @@
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using BraviRix.ElementUtils;
 using BraviRix.Revit.BuildingEnergy.Analysis;
 using BraviRix.Revit.BuildingEnergy.Analysis.Controllers;
 using BraviRix.Revit.BuildingEnergy.Analysis.Forms;
+using BraviRix.Revit.BuildingEnergy.Normatives;
+using BraviRix.Revit.Extentions.Common;
+using BraviRix.Revit.Extentions.Common.Normatives;
+using BraviRix.Revit.Extentions.Common.Serializations.ParameterDefinitions;
+using BraviRix.Revit.Extentions.Utilities;
 using BraviRix.Utilities.AppDomainUtils;
 
 namespace BraviRix.Revit.BuildingEnergy.Core
@@ -22,14 +31,28 @@ namespace BraviRix.Revit.BuildingEnergy.Core
 
         public Result Result { get; private set; } = Result.Failed;
 
+        /// <summary>
+        /// The calculation parameter whose library table (CP_) each configuration command offers.
+        /// </summary>
+        private static readonly Dictionary<string, string> ConfigurationParameters = new Dictionary<string, string>
+        {
+            { "EnergyFor12MonthsConfig", EnergyParametersConstantsBE.AnnualUsageDays_ParameterName },
+            { "EnergyFor1MonthConfig", EnergyParametersConstantsBE.Month_ParameterName },
+            { "EnergyForSeasonConfig", EnergyParametersConstantsBE.HeatingSeasonDays_ParameterName },
+            { "PowerCalculationConfig", EnergyParametersConstantsBE.Teta_et_ParameterName },
+            { "PowerCalculationCoolConfig", EnergyParametersConstantsBE.Delta_Teta_ic_ParameterName },
+        };
+
+        private string LibraryLocation { get { return ConfigAppDomain.GetComponentLibaryPath(); } }
+
         public void Start()
         {
             Document doc = uiApp.ActiveUIDocument.Document;
-            string libraryLocation = ConfigAppDomain.GetComponentLibaryPath();
+            string libraryLocation = LibraryLocation;
             using (var transaction = new Transaction(doc, transactionName))
             {
                 transaction.Start();
-                acEnergyAnalysisDetailModel model = action == "AnalyseSpaceParameters"
+                acEnergyAnalysisDetailModel model = action == "AnalyseSpaceParameters" || action == "vz"
                     ? new acEnergyAnalysisDetailModel(uiApp)
                     : new acEnergyAnalysisDetailModel(uiApp, transactionName, libraryLocation, transactionName);
                 model.TimeOutTimeInterval = 0;
@@ -72,8 +95,108 @@ namespace BraviRix.Revit.BuildingEnergy.Core
                     return model.CheckAndRecreateParameters() ? Result.Succeeded : Result.Failed;
                 case "AnalyseSpaceParameters":
                     return ShowSpaces(model);
+                case "CreateParameters":
+                    return CreateParameters();
+                case "CreateSharedParameters":
+                case "CreateSharedParameters1":
+                    return CreateSharedParameters(action == "CreateSharedParameters1");
+                case "ModifyElements":
+                    return ModifyElements(new Element[] { uiApp.ActiveUIDocument.Document.ProjectInformation });
+                case "ModifyElements1":
+                    return ModifyElements(SelectionUtils.GetSelectionElements(uiApp.ActiveUIDocument));
+                case "vz":
+                    new EnergyCalculator(uiApp, EnergyCalculator.TetaCalculationMethodEnum.HVACTemperature).CalculateEnergy1();
+                    return Result.Succeeded;
             }
+            if (ConfigurationParameters.ContainsKey(action))
+                return model.SetNormativesData(ConfigurationParameters[action]) ? Result.Succeeded : Result.Failed;
             return Result.Failed;
+        }
+
+        /// <summary>
+        /// The definitions of the parameters the calculation needs, from the standard's library folder.
+        /// </summary>
+        private ParameterDefinitions LoadDefinitions()
+        {
+            string normatives = CalculationStandard.GetNormativeLibraryPath(LibraryLocation);
+            string folder = CalculationStandard.GetDirectory(uiApp.ActiveUIDocument.Document, normatives, true, true);
+            if (folder == null)
+            {
+                UtilitiesBE.ShowMessage("message009");
+                return null;
+            }
+            return ParameterDefinitions.DeserializeXml(uiApp, Path.Combine(normatives, folder), "TransmitionBuiltInParameters.xml", "TransmitionBuiltInParameters.txt");
+        }
+
+        /// <summary>
+        /// Creates and binds each definition's parameter where the document lacks it, with a zero
+        /// default value.
+        /// </summary>
+        private Result CreateParameters()
+        {
+            ParameterDefinitions definitions = LoadDefinitions();
+            if (definitions == null)
+                return Result.Failed;
+            foreach (ParameterDefinition definition in definitions.Parameters)
+            {
+                BindingMap.StorageOf(definition.Type, out StorageType storage, out DisplayUnitType unit);
+                object defaultValue = storage == StorageType.String ? "" : storage == StorageType.Integer ? (object)0 : UnitUtils.ConvertToInternalUnits(0, unit);
+                foreach (ParameterCategory category in definition.Categories)
+                    definitions.CreateParametersSpecial(category.Id, definition.Name, definition.Type, definition.Group, defaultValue, definition.Instance);
+            }
+            string comments = null;
+            DataTable missing = null;
+            return definitions.CheckParameters(ref missing, ref comments) ? Result.Succeeded : Result.Failed;
+        }
+
+        /// <summary>
+        /// Writes the definitions into their shared-parameter file and binds them to their
+        /// categories; the second form binds again those the document has, to their full categories.
+        /// </summary>
+        private Result CreateSharedParameters(bool rebind)
+        {
+            ParameterDefinitions definitions = LoadDefinitions();
+            if (definitions == null)
+                return Result.Failed;
+            var shared = new Dictionary<string, SharedParameters.Definition>();
+            foreach (ParameterDefinition definition in definitions.Parameters)
+            {
+                var categories = new CategorySet();
+                foreach (ParameterCategory category in definition.Categories)
+                    categories.Insert(Category.GetCategory(category.Id));
+                shared[definition.Name] = new SharedParameters.Definition(definition.Name, definition.Type, categories, definition.Group, definition.Instance, false);
+            }
+            SharedParameters.CreateSharedParametersNew(uiApp.ActiveUIDocument.Document, definitions.SharedParameterFile, ParameterDefinitions.SharedParametersGroup, shared,
+                true, rebind, false, true, false, false);
+            string comments = null;
+            DataTable missing = null;
+            return definitions.CheckParameters(ref missing, ref comments) ? Result.Succeeded : Result.Failed;
+        }
+
+        /// <summary>
+        /// The ground-floor parameters of the elements in their form; Retry picks an element to
+        /// read a value from and shows the form again.
+        /// </summary>
+        private Result ModifyElements(IList<Element> elements)
+        {
+            if (elements.Count == 0)
+            {
+                UtilitiesBE.ShowMessage("messageNoSelection");
+                return Result.Cancelled;
+            }
+            var parameters = (List<EnergyParameter>)ApplicationData.DeserializeXmlFromPath(typeof(List<EnergyParameter>), Path.Combine(LibraryLocation, "GroundFloorParameters.xml"));
+            using (var form = new FormGroundFloorParameters(parameters, new NormativesManager(), uiApp, elements))
+            {
+                while (true)
+                {
+                    DialogResult result = form.ShowDialog();
+                    if (result != DialogResult.Retry)
+                        return result == DialogResult.OK ? Result.Succeeded : Result.Cancelled;
+                    Element picked = SelectionUtils.PickOne(uiApp.ActiveUIDocument);
+                    if (picked != null)
+                        form.SetPickedElement(picked);
+                }
+            }
         }
 
         /// <summary>

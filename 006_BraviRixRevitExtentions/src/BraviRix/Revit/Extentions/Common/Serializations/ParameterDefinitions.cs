@@ -114,24 +114,31 @@ namespace BraviRix.Revit.Extentions.Common.Serializations.ParameterDefinitions
         }
 
         /// <summary>
-        /// Creates and binds the parameter to the category when the document lacks it, and gives
-        /// it the default value wherever it has none.
+        /// Creates and binds the parameter to the category when the document lacks it there (the
+        /// categories it is bound to already stay), with the default value on the category's
+        /// elements.
         /// </summary>
         public bool CreateParametersSpecial(BuiltInCategory category, string name, ParameterType type, BuiltInParameterGroup group, object defaultValue, bool instance)
         {
-            var categories = new CategorySet();
-            categories.Insert(Category.GetCategory(category));
-            var definitions = new Dictionary<string, SharedParameters.Definition>
+            CategorySet bound = BoundCategories(name);
+            if (bound == null || !bound.Contains(Category.GetCategory(category)))
             {
-                { name, new SharedParameters.Definition(name, type, categories, group, instance, false) }
-            };
-            string file = SharedParameterFile ?? BraviRix.Utilities.AppDomainUtils.ApplicationData.GetFileName("BuildingEnergySharedParameters.txt", false);
-            SharedParameters.CreateSharedParametersNew(Document, file, SharedParametersGroup, definitions, true, false, false, false, false, false);
-            foreach (Element e in new FilteredElementCollector(Document).OfCategory(category))
-            {
-                Parameter p = e.LookupParameter(name);
-                if (p != null && !p.HasValue)
-                    e.SetParameterValue(name, defaultValue);
+                var categories = new CategorySet();
+                if (bound != null)
+                    foreach (Category c in bound) categories.Insert(c);
+                categories.Insert(Category.GetCategory(category));
+                var definitions = new Dictionary<string, SharedParameters.Definition>
+                {
+                    { name, new SharedParameters.Definition(name, type, categories, group, instance, false) }
+                };
+                string file = SharedParameterFile ?? BraviRix.Utilities.AppDomainUtils.ApplicationData.GetFileName("BuildingEnergySharedParameters.txt", false);
+                SharedParameters.CreateSharedParametersNew(Document, file, SharedParametersGroup, definitions, true, true, false, false, false, false);
+                foreach (Element e in new FilteredElementCollector(Document).OfCategory(category))
+                {
+                    Parameter p = e.LookupParameter(name);
+                    if (p != null && !p.HasValue)
+                        e.SetParameterValue(name, defaultValue);
+                }
             }
             return BoundCategories(name)?.Contains(Category.GetCategory(category)) == true;
         }
