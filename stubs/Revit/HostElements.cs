@@ -104,6 +104,9 @@ namespace Autodesk.Revit.DB
                     if (node.Attribute("space") != null) instance.SpaceId = new ElementId((int)node.Attribute("space"));
                     if (instance.Location is LocationPoint point) point.Rotation = Number(node, "rotation") * Math.PI / 180;
                     break;
+                case Part part:
+                    ReadFaces(part, node);
+                    break;
                 case Space space when node.Attribute("room") != null:
                     space.RoomId = new ElementId((int)node.Attribute("room"));
                     break;

@@ -1,0 +1,3 @@
+// Namespaces the part analyzer imports whose types this plug-in does not ship.
+namespace BraviRix.ElementUtils.ElementUtilityMethods { }
+namespace BraviRix.GeometryAnalyzer.ValueObjects { }
