@@ -101,7 +101,7 @@ namespace BraviRix.Revit.BuildingEnergy.Core
                 case "CreateSharedParameters1":
                     return CreateSharedParameters(action == "CreateSharedParameters1");
                 case "ModifyElements":
-                    return ModifyElements(new Element[] { uiApp.ActiveUIDocument.Document.ProjectInformation });
+                    return ModifyElements(null);
                 case "ModifyElements1":
                     return ModifyElements(SelectionUtils.GetSelectionElements(uiApp.ActiveUIDocument));
                 case "vz":
@@ -174,18 +174,20 @@ namespace BraviRix.Revit.BuildingEnergy.Core
         }
 
         /// <summary>
-        /// The ground-floor parameters of the elements in their form; Retry picks an element to
-        /// read a value from and shows the form again.
+        /// The ground-floor parameters of the elements (null: of the project information) in their
+        /// form; Retry picks an element to read a value from and shows the form again.
         /// </summary>
         private Result ModifyElements(IList<Element> elements)
         {
-            if (elements.Count == 0)
+            if (elements != null && elements.Count == 0)
             {
                 UtilitiesBE.ShowMessage("messageNoSelection");
                 return Result.Cancelled;
             }
             var parameters = (List<EnergyParameter>)ApplicationData.DeserializeXmlFromPath(typeof(List<EnergyParameter>), Path.Combine(LibraryLocation, "GroundFloorParameters.xml"));
-            using (var form = new FormGroundFloorParameters(parameters, new NormativesManager(), uiApp, elements))
+            using (var form = elements == null
+                ? new FormGroundFloorParameters(parameters, new NormativesManager(), uiApp)
+                : new FormGroundFloorParameters(parameters, new NormativesManager(), uiApp, elements))
             {
                 while (true)
                 {
