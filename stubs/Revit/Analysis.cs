@@ -15,10 +15,7 @@ namespace Autodesk.Revit.DB.Analysis
     {
         public bool SimplifyCurtainSystems { get; set; }
         public bool IncludeShadingSurfaces { get; set; }
-        public EnergyAnalysisDetailModelTier Tier { get; set; }
     }
-
-    public enum EnergyAnalysisDetailModelTier { NotComputed, FirstLevelBoundaries, SecondLevelBoundaries, Final }
 
     public abstract class EnergyAnalysisElement : Element, IOwnedBy
     {
@@ -39,17 +36,13 @@ namespace Autodesk.Revit.DB.Analysis
     public class EnergyAnalysisOpening : EnergyAnalysisBoundary
     {
         public EnergyAnalysisOpeningType OpeningType { get; internal set; }
-        public gbXMLOpeningType Type { get; internal set; }
     }
-
-    public enum gbXMLOpeningType { FixedWindow, OperableWindow, FixedSkylight, OperableSkylight, SlidingDoor, NonSlidingDoor, Air }
 
     public class EnergyAnalysisSurface : EnergyAnalysisBoundary
     {
         internal List<EnergyAnalysisOpening> openings = new List<EnergyAnalysisOpening>();
         public EnergyAnalysisSurfaceType SurfaceType { get; internal set; }
         public gbXMLSurfaceType Type { get; internal set; }
-        public string SurfaceName { get { return Name; } }
         public IList<EnergyAnalysisOpening> GetAnalyticalOpenings() { return openings.ToList(); }
     }
 
@@ -57,10 +50,8 @@ namespace Autodesk.Revit.DB.Analysis
     {
         internal List<EnergyAnalysisSurface> surfaces = new List<EnergyAnalysisSurface>();
         public string CADObjectUniqueId { get; internal set; } = "";
-        public string SpaceName { get { return Name; } }
         public double AnalyticalVolume { get; internal set; }
         public double Area { get; internal set; }
-        public double InnerVolume { get { return AnalyticalVolume; } }
         public IList<EnergyAnalysisSurface> GetAnalyticalSurfaces() { return surfaces.ToList(); }
     }
 
@@ -105,7 +96,6 @@ namespace Autodesk.Revit.DB.Analysis
                     {
                         var opening = Boundary(doc, new EnergyAnalysisOpening(), o, surface.Id);
                         opening.OpeningType = (EnergyAnalysisOpeningType)Enum.Parse(typeof(EnergyAnalysisOpeningType), (string)o.Attribute("type"));
-                        opening.Type = opening.OpeningType == EnergyAnalysisOpeningType.Door ? gbXMLOpeningType.NonSlidingDoor : gbXMLOpeningType.FixedWindow;
                         surface.openings.Add(opening);
                     }
                 }

@@ -16,9 +16,7 @@ namespace Autodesk.Revit.ApplicationServices
     public class Application : ControlledApplication
     {
         public Autodesk.Revit.Creation.Application Create { get; } = new Autodesk.Revit.Creation.Application();
-        public string Language { get; set; } = "English_USA";
         public ProductType Product { get; set; } = ProductType.Revit;
-        public string VersionNumber { get { return "2021"; } }
         public string SharedParametersFilename { get; set; } = "";
 
         public DefinitionFile OpenSharedParameterFile()
@@ -99,6 +97,5 @@ namespace Autodesk.Revit.UI
             foreach (Element e in elements) ShownElements.Add(e.Id);
         }
 
-        public void ShowElements(ElementId id) { ShownElements.Clear(); ShownElements.Add(id); }
     }
 }

@@ -30,16 +30,14 @@ namespace Autodesk.Revit.DB
 
     public class ExternalDefinition : Definition
     {
-        internal ExternalDefinition(string name, ParameterType type, Guid guid, DefinitionGroup group)
+        internal ExternalDefinition(string name, ParameterType type, Guid guid)
         {
             Name = name;
             ParameterType = type;
             GUID = guid;
-            OwnerGroup = group;
         }
 
         public Guid GUID { get; }
-        public DefinitionGroup OwnerGroup { get; }
         public bool Visible { get; set; } = true;
         public string Description { get; set; } = "";
     }
@@ -75,7 +73,6 @@ namespace Autodesk.Revit.DB
         internal BindingMap(Document document) { this.document = document; }
 
         public int Size { get { return items.Count; } }
-        public bool IsEmpty { get { return items.Count == 0; } }
 
         public bool Contains(Definition definition) { return items.Any(i => i.Key.Name == definition.Name); }
 
@@ -122,7 +119,7 @@ namespace Autodesk.Revit.DB
                 if ((binding is TypeBinding) != (element is ElementType)) continue;
                 if (element.LookupParameter(item.Key.Name) != null) continue;
                 StorageOf(item.Key.ParameterType, out StorageType storage, out DisplayUnitType unit);
-                element.AddParameter(item.Key, storage, unit, null).IsShared = item.Key is ExternalDefinition;
+                element.AddParameter(item.Key, storage, unit, null);
             }
         }
 
@@ -168,7 +165,7 @@ namespace Autodesk.Revit.DB
         public Definition Create(ExternalDefinitionCreationOptions options)
         {
             if (get_Item(options.Name) != null) throw new Exceptions.ArgumentException("A definition named " + options.Name + " already exists.");
-            var definition = new ExternalDefinition(options.Name, options.Type, options.GUID == Guid.Empty ? Guid.NewGuid() : options.GUID, group)
+            var definition = new ExternalDefinition(options.Name, options.Type, options.GUID == Guid.Empty ? Guid.NewGuid() : options.GUID)
             { Visible = options.Visible, Description = options.Description };
             items.Add(definition);
             group.File.Save();
@@ -234,7 +231,7 @@ namespace Autodesk.Revit.DB
                 else if (f[0] == "PARAM" && f.Length > 5 && groups.TryGetValue(f[5], out DefinitionGroup owner))
                 {
                     Enum.TryParse(f[3], out ParameterType type);
-                    owner.Definitions.items.Add(new ExternalDefinition(f[2], type, new Guid(f[1]), owner) { Visible = f.Length < 7 || f[6] != "0" });
+                    owner.Definitions.items.Add(new ExternalDefinition(f[2], type, new Guid(f[1])) { Visible = f.Length < 7 || f[6] != "0" });
                 }
             }
             return file;

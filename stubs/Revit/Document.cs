@@ -24,8 +24,6 @@ namespace Autodesk.Revit.DB
         public ProjectInfo ProjectInformation { get; }
         public Settings Settings { get; } = new Settings();
         public BindingMap ParameterBindings { get; }
-        public string Title { get; set; } = "Project";
-        public string PathName { get; set; } = "";
         public bool IsModifiable { get { return openTransactions.Count > 0; } }
 
         /// <summary>Every element of the document, in the order they were added.</summary>
@@ -113,10 +111,6 @@ namespace Autodesk.Revit.DB
             return status = TransactionStatus.Started;
         }
 
-        public TransactionStatus Start(string name) { Name = name; return Start(); }
-
-        public bool HasStarted() { return status == TransactionStatus.Started; }
-        public bool HasEnded() { return status == TransactionStatus.Committed || status == TransactionStatus.RolledBack; }
         public TransactionStatus GetStatus() { return status; }
 
         public FailureHandlingOptions GetFailureHandlingOptions() { return options; }
@@ -202,13 +196,6 @@ namespace Autodesk.Revit.DB
             query = query.Where(e => e.Category != null && e.Category.BuiltInCategory == category);
             return this;
         }
-
-        public FilteredElementCollector WhereElementIsNotElementType() { query = query.Where(e => !(e is ElementType)); return this; }
-        public FilteredElementCollector WhereElementIsElementType() { query = query.Where(e => e is ElementType); return this; }
-
-        public IList<Element> ToElements() { return query.ToList(); }
-        public ICollection<ElementId> ToElementIds() { return query.Select(e => e.Id).ToList(); }
-        public Element FirstElement() { return query.FirstOrDefault(); }
 
         public IEnumerator<Element> GetEnumerator() { return query.GetEnumerator(); }
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }

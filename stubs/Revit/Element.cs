@@ -18,14 +18,11 @@ namespace Autodesk.Revit.DB
         public Category Category { get; set; }
         public ElementId LevelId { get; set; } = ElementId.InvalidElementId;
         public Location Location { get; set; }
-        public bool IsValidObject { get { return Document != null && Document.GetElement(Id) == this; } }
         internal ElementId TypeId { get; set; } = ElementId.InvalidElementId;
 
         public ElementId GetTypeId() { return TypeId; }
 
         public ParameterSet Parameters { get { return new ParameterSet(parameters); } }
-
-        public IList<Parameter> GetParameters(string name) { return parameters.Where(p => p.Definition.Name == name).ToList(); }
 
         public Parameter LookupParameter(string name) { return parameters.FirstOrDefault(p => p.Definition.Name == name); }
 

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class ElementId : IComparable<ElementId>
+    public class ElementId
     {
         public static readonly ElementId InvalidElementId = new ElementId(-1);
 
@@ -17,7 +17,6 @@ namespace Autodesk.Revit.DB
 
         public int IntegerValue { get; }
 
-        public int CompareTo(ElementId other) { return IntegerValue.CompareTo(other.IntegerValue); }
         public override bool Equals(object obj) { return obj is ElementId other && other.IntegerValue == IntegerValue; }
         public override int GetHashCode() { return IntegerValue; }
         public override string ToString() { return IntegerValue.ToString(); }
@@ -43,7 +42,6 @@ namespace Autodesk.Revit.DB
         public ElementId Id { get; }
         public string Name { get; }
         public BuiltInCategory BuiltInCategory { get; }
-        public bool AllowsBoundParameters { get { return true; } }
 
         private static readonly Dictionary<BuiltInCategory, Category> all = new Dictionary<BuiltInCategory, Category>();
 
@@ -85,8 +83,6 @@ namespace Autodesk.Revit.DB
             return true;
         }
         public bool Contains(Category category) { return items.Contains(category); }
-        public int Size { get { return items.Count; } }
-        public bool IsEmpty { get { return items.Count == 0; } }
         public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
     }
 
@@ -99,8 +95,6 @@ namespace Autodesk.Revit.DB
             items.Add(element);
             return true;
         }
-        public int Size { get { return items.Count; } }
-        public bool IsEmpty { get { return items.Count == 0; } }
         public bool Contains(Element element) { return items.Contains(element); }
         public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
     }
@@ -158,7 +152,6 @@ namespace Autodesk.Revit.DB
         public StorageType StorageType { get; }
         public DisplayUnitType DisplayUnitType { get; }
         public bool IsReadOnly { get; set; }
-        public bool IsShared { get; set; }
         public bool HasValue { get { return value != null; } }
         public ElementId Id
         {

@@ -7,7 +7,6 @@ namespace Autodesk.Revit.DB
 {
     public enum FailureProcessingResult { Continue, ProceedWithCommit, ProceedWithRollBack, WaitForUserInput }
     public enum FailureResolutionType { Invalid, Default, DeleteElements, FixElements, UnlockConstraints }
-    public enum FailureSeverity { None, Warning, Error, DocumentCorruption }
 
     public class FailureDefinitionId
     {
@@ -31,7 +30,6 @@ namespace Autodesk.Revit.DB
     {
         public FailureMessage(FailureDefinitionId id) { Id = id; }
         public FailureDefinitionId Id { get; }
-        public FailureSeverity Severity { get; set; } = FailureSeverity.Warning;
         /// <summary>The resolutions already tried on this failure.</summary>
         public List<FailureResolutionType> AttemptedResolutions { get; } = new List<FailureResolutionType>();
     }
@@ -41,7 +39,6 @@ namespace Autodesk.Revit.DB
         internal FailureMessageAccessor(FailureMessage message) { Message = message; }
         internal FailureMessage Message { get; }
         public FailureDefinitionId GetFailureDefinitionId() { return Message.Id; }
-        public FailureSeverity GetSeverity() { return Message.Severity; }
     }
 
     public class FailuresAccessor

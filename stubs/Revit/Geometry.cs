@@ -26,10 +26,6 @@ namespace Autodesk.Revit.DB
         public double DotProduct(XYZ o) { return X * o.X + Y * o.Y + Z * o.Z; }
         public XYZ CrossProduct(XYZ o) { return new XYZ(Y * o.Z - Z * o.Y, Z * o.X - X * o.Z, X * o.Y - Y * o.X); }
         public double DistanceTo(XYZ o) { return (this - o).GetLength(); }
-        public XYZ Add(XYZ o) { return this + o; }
-        public XYZ Subtract(XYZ o) { return this - o; }
-        public XYZ Multiply(double f) { return this * f; }
-        public XYZ Negate() { return -this; }
         public bool IsZeroLength() { return GetLength() < 1e-9; }
         public bool IsAlmostEqualTo(XYZ o) { return IsAlmostEqualTo(o, 1e-9); }
         public bool IsAlmostEqualTo(XYZ o, double tolerance) { return DistanceTo(o) <= tolerance; }
@@ -70,8 +66,6 @@ namespace Autodesk.Revit.DB
     {
         public abstract XYZ GetEndPoint(int index);
         public abstract double Length { get; }
-        public bool IsBound { get { return true; } }
-        public abstract XYZ Evaluate(double parameter, bool normalized);
     }
 
     public class Line : Curve
@@ -89,8 +83,6 @@ namespace Autodesk.Revit.DB
         public override XYZ GetEndPoint(int index) { return index == 0 ? start : end; }
         public override double Length { get { return start.DistanceTo(end); } }
         public XYZ Direction { get { return (end - start).Normalize(); } }
-        public XYZ Origin { get { return start; } }
-        public override XYZ Evaluate(double parameter, bool normalized) { return start + (end - start) * (normalized ? parameter : parameter / Length); }
     }
 
     public class CurveArray : IEnumerable
@@ -131,7 +123,6 @@ namespace Autodesk.Revit.DB
         public Polyloop(IEnumerable<XYZ> points) { this.points = points.ToList(); }
 
         public IList<XYZ> GetPoints() { return points.ToList(); }
-        public int NumberOfVertices { get { return points.Count; } }
 
         // Newell's method: the vector normal to the loop whose length is twice its area.
         private XYZ AreaVector()

@@ -47,9 +47,9 @@ namespace Autodesk.Revit.DB
     }
 
     public class FloorType : ElementType { }
-    public class Floor : Element { public FloorType FloorType { get { return Document.GetElement(TypeId) as FloorType; } } }
+    public class Floor : Element { }
     public class RoofType : ElementType { }
-    public class RoofBase : Element { public RoofType RoofType { get { return Document.GetElement(TypeId) as RoofType; } } }
+    public class RoofBase : Element { }
     public class Ceiling : Element { }
     public class Phase : Element { }
     public class ReferencePlane : Element { }

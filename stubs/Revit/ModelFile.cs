@@ -15,7 +15,7 @@ namespace Autodesk.Revit.DB
         public static Document Open(string path)
         {
             XElement root = XElement.Load(path);
-            var document = new Document { Title = (string)root.Attribute("title") ?? "Project", PathName = path };
+            var document = new Document();
             foreach (XElement binding in root.Elements("Binding"))
                 ReadBinding(document, binding);
             ReadParameters(root.Element("ProjectInformation"), document.ProjectInformation);

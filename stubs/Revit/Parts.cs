@@ -41,7 +41,6 @@ namespace Autodesk.Revit.DB
     public class PlanarFace : Face
     {
         public XYZ FaceNormal { get; internal set; }
-        public XYZ Origin { get; internal set; }
     }
 
     public class FaceArray : IEnumerable
@@ -93,7 +92,6 @@ namespace Autodesk.Revit.DB
                     {
                         var polyloop = new Polyloop(points);
                         face.FaceNormal = polyloop.Direction;
-                        face.Origin = points[0];
                         face.Area = polyloop.ComputeArea();
                     }
                 }

@@ -9,12 +9,6 @@ namespace Autodesk.Revit.UI.Selection
 {
     public enum ObjectType { Nothing, Element, Face, Edge, PointOnElement }
 
-    public interface ISelectionFilter
-    {
-        bool AllowElement(Element element);
-        bool AllowReference(Reference reference, XYZ position);
-    }
-
     public class Selection
     {
         private readonly Document document;
@@ -28,15 +22,12 @@ namespace Autodesk.Revit.UI.Selection
         public ICollection<ElementId> GetElementIds() { return selected.ToList(); }
         public void SetElementIds(ICollection<ElementId> ids) { selected = ids.ToList(); }
 
-        public Reference PickObject(ObjectType type, string prompt) { return PickObject(type, null, prompt); }
-        public Reference PickObject(ObjectType type) { return PickObject(type, null, ""); }
-
-        public Reference PickObject(ObjectType type, ISelectionFilter filter, string prompt)
+        public Reference PickObject(ObjectType type)
         {
             while (PendingPicks.Count > 0)
             {
                 var element = document.GetElement(PendingPicks.Dequeue());
-                if (element != null && (filter == null || filter.AllowElement(element)))
+                if (element != null)
                     return new Reference(element);
             }
             throw new Exceptions.OperationCanceledException("The user cancelled the pick.");
@@ -68,15 +59,12 @@ namespace Autodesk.Revit.UI
         /// <summary>Every dialog shown, title and text (the host prints them).</summary>
         public static List<string> Shown { get; } = new List<string>();
 
-        public static TaskDialogResult Show(string title, string mainInstruction)
+        public static void Show(string title, string mainInstruction)
         {
             Shown.Add(title + ": " + mainInstruction);
             Console.WriteLine("[TaskDialog] " + title + ": " + mainInstruction);
-            return TaskDialogResult.Close;
         }
     }
-
-    public enum TaskDialogResult { None, Ok, Cancel, Close, Yes, No }
 }
 
 namespace Autodesk.Revit.DB.Analysis
