@@ -43,6 +43,10 @@ namespace BuildingEnergy.Tests
                 Assert.Equal(Result.Succeeded, host.Run("cPowerCalculation"));
             // 18.656 W/K through the envelope of 101 at 35 K, the ground, bridges and ventilation
             Assert.Equal(652.9707, TestSupport.Value(host, 201, "Pel"), 3);
+            // slab on ground, 30 m2: B' = 30 / (0.5 * 22 m exposed), dt = 0.4 m wall + 2 / 0.3; dt >= B',
+            // so U = 2 / (0.457 B' + dt)
+            double bPrim = 30 / (0.5 * 22), dt = 0.4 + 2 / 0.3;
+            Assert.Equal(30 * 2 / (0.457 * bPrim + dt), TestSupport.Value(host, 201, "Hg"), 5);
             Assert.Equal(1280.1846, TestSupport.Value(host, 201, "Ph"), 3);
             Assert.Equal(1280.1846, TestSupport.Value(host, 201, "ROOM_HEAT_LOAD"), 3);
             Assert.Equal(1280.1846, TestSupport.Value(host, 301, "DesignHeatingLoad"), 3);
