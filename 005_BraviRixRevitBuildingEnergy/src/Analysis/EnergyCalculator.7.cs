@@ -20,6 +20,10 @@ using BraviRix.Revit.BuildingEnergy.Analysis.EnergyData.EnergyModelConstruction;
 
 namespace BraviRix.Revit.BuildingEnergy.Analysis
 {
+    // Common. below means the parameter names' namespace; without this alias it would bind to
+    // the enclosing BraviRix.Common first.
+    using Common = BraviRix.Revit.Extentions.Common;
+
     public partial class EnergyCalculator
     {
         /// <summary>
@@ -39,7 +43,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
             // group, and it sorts ahead of all text. With no spaces the loop body never runs and
             // rowIndex stays as passed. Every group holds at least one space, so no sum runs over
             // an empty set.
-            foreach (var item in _energyData.Spaces.Select( item => new { item, dep = item.SpatialElement.GetParameterValueString( Revit.Extentions.Common.EnergyParametersConstantsBE.Department_ParameterName ) } ).OrderBy( item => item.dep ).GroupBy( d => d.dep, (d) => d.item)
+            foreach (var item in _energyData.Spaces.Select( item => new { item, dep = item.SpatialElement.GetParameterValueString( Common.EnergyParametersConstantsBE.Department_ParameterName ) } ).OrderBy( item => item.dep ).GroupBy( d => d.dep, (d) => d.item)
                 .Select( g => new
                 {
                     Number = g.Key,
@@ -130,93 +134,93 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                 // gets the same field and rowIndex, so all of one department's values are
                 // addressed by a single index. A figure added here also needs a matching sum in
                 // the projection above.
-                AddCalculationResultsData(item.Q, Revit.Extentions.Common.EnergyParametersConstantsBE.Q_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Q_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Q_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Q_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Q_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Q, Common.EnergyParametersConstantsBE.Q_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Q_wd,Common.EnergyParametersConstantsBE.Q_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Q_we,Common.EnergyParametersConstantsBE.Q_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qap,Revit.Extentions.Common.EnergyParametersConstantsBE.Qap_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qap_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qap_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qap_we, Revit.Extentions.Common.EnergyParametersConstantsBE.Qap_we_ParameterName,field, ref rowIndex);
+                AddCalculationResultsData(item.Qap,Common.EnergyParametersConstantsBE.Qap_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qap_wd,Common.EnergyParametersConstantsBE.Qap_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qap_we, Common.EnergyParametersConstantsBE.Qap_we_ParameterName,field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qde,Revit.Extentions.Common.EnergyParametersConstantsBE.Qde_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qde_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qde_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qde_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qde_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qde,Common.EnergyParametersConstantsBE.Qde_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qde_wd,Common.EnergyParametersConstantsBE.Qde_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qde_we,Common.EnergyParametersConstantsBE.Qde_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qel,Revit.Extentions.Common.EnergyParametersConstantsBE.Qel_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qel_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qel_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qel_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qel_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qel,Common.EnergyParametersConstantsBE.Qel_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qel_wd,Common.EnergyParametersConstantsBE.Qel_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qel_we,Common.EnergyParametersConstantsBE.Qel_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qem, Revit.Extentions.Common.EnergyParametersConstantsBE.Qem_ParameterName,field, ref rowIndex);
-                AddCalculationResultsData(item.Qem_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qem_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qem_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qem_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qem, Common.EnergyParametersConstantsBE.Qem_ParameterName,field, ref rowIndex);
+                AddCalculationResultsData(item.Qem_wd,Common.EnergyParametersConstantsBE.Qem_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qem_we,Common.EnergyParametersConstantsBE.Qem_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qeq,Revit.Extentions.Common.EnergyParametersConstantsBE.Qeq_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qeq_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qeq_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qeq_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qeq_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qeq,Common.EnergyParametersConstantsBE.Qeq_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qeq_wd,Common.EnergyParametersConstantsBE.Qeq_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qeq_we,Common.EnergyParametersConstantsBE.Qeq_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qev,Revit.Extentions.Common.EnergyParametersConstantsBE.Qev_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qev_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qev_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qev_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qev_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qev,Common.EnergyParametersConstantsBE.Qev_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qev_wd,Common.EnergyParametersConstantsBE.Qev_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qev_we,Common.EnergyParametersConstantsBE.Qev_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qg,Revit.Extentions.Common.EnergyParametersConstantsBE.Qg_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qg_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qg_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qg_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qg_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qg,Common.EnergyParametersConstantsBE.Qg_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qg_wd,Common.EnergyParametersConstantsBE.Qg_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qg_we,Common.EnergyParametersConstantsBE.Qg_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qgain,Revit.Extentions.Common.EnergyParametersConstantsBE.Qgain_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qgain_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qgain_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qgain_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qgain_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qgain,Common.EnergyParametersConstantsBE.Qgain_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qgain_wd,Common.EnergyParametersConstantsBE.Qgain_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qgain_we,Common.EnergyParametersConstantsBE.Qgain_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qh,Revit.Extentions.Common.EnergyParametersConstantsBE.Qh_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qh_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qh_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qh_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qh_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qh,Common.EnergyParametersConstantsBE.Qh_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qh_wd,Common.EnergyParametersConstantsBE.Qh_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qh_we,Common.EnergyParametersConstantsBE.Qh_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qc,Revit.Extentions.Common.EnergyParametersConstantsBE.Qc_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qc_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qc_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qc_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qc_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qc,Common.EnergyParametersConstantsBE.Qc_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qc_wd,Common.EnergyParametersConstantsBE.Qc_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qc_we,Common.EnergyParametersConstantsBE.Qc_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qhw,Revit.Extentions.Common.EnergyParametersConstantsBE.Qhw_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qhw_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qhw_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qhw_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qhw_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qhw,Common.EnergyParametersConstantsBE.Qhw_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qhw_wd,Common.EnergyParametersConstantsBE.Qhw_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qhw_we,Common.EnergyParametersConstantsBE.Qhw_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qin,Revit.Extentions.Common.EnergyParametersConstantsBE.Qin_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qin_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qin_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qin_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qin_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qin,Common.EnergyParametersConstantsBE.Qin_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qin_wd,Common.EnergyParametersConstantsBE.Qin_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qin_we,Common.EnergyParametersConstantsBE.Qin_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qnv,Revit.Extentions.Common.EnergyParametersConstantsBE.Qnv_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qnv_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qnv_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qnv_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qnv_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qnv,Common.EnergyParametersConstantsBE.Qnv_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qnv_wd,Common.EnergyParametersConstantsBE.Qnv_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qnv_we,Common.EnergyParametersConstantsBE.Qnv_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qoc,Revit.Extentions.Common.EnergyParametersConstantsBE.Qoc_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qoc_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qoc_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qoc_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qoc_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qoc,Common.EnergyParametersConstantsBE.Qoc_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qoc_wd,Common.EnergyParametersConstantsBE.Qoc_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qoc_we,Common.EnergyParametersConstantsBE.Qoc_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qint,Revit.Extentions.Common.EnergyParametersConstantsBE.Qint_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qint_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qint_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qint_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qint_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qint,Common.EnergyParametersConstantsBE.Qint_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qint_wd,Common.EnergyParametersConstantsBE.Qint_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qint_we,Common.EnergyParametersConstantsBE.Qint_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qpsi,Revit.Extentions.Common.EnergyParametersConstantsBE.Qpsi_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qpsi_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qpsi_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qpsi_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qpsi_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qpsi,Common.EnergyParametersConstantsBE.Qpsi_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qpsi_wd,Common.EnergyParametersConstantsBE.Qpsi_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qpsi_we,Common.EnergyParametersConstantsBE.Qpsi_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qso,Revit.Extentions.Common.EnergyParametersConstantsBE.Qso_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qso_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qso_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qso_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qso_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qso,Common.EnergyParametersConstantsBE.Qso_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qso_wd,Common.EnergyParametersConstantsBE.Qso_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qso_we,Common.EnergyParametersConstantsBE.Qso_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qsop,Revit.Extentions.Common.EnergyParametersConstantsBE.Qsop_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qsop_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qsop_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qsop_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qsop_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qsop,Common.EnergyParametersConstantsBE.Qsop_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qsop_wd,Common.EnergyParametersConstantsBE.Qsop_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qsop_we,Common.EnergyParametersConstantsBE.Qsop_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qsol,Revit.Extentions.Common.EnergyParametersConstantsBE.Qsol_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qsol_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qsol_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qsol_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qsol_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qsol,Common.EnergyParametersConstantsBE.Qsol_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qsol_wd,Common.EnergyParametersConstantsBE.Qsol_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qsol_we,Common.EnergyParametersConstantsBE.Qsol_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qve,Revit.Extentions.Common.EnergyParametersConstantsBE.Qve_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qve_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qve_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qve_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qve_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qve,Common.EnergyParametersConstantsBE.Qve_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qve_wd,Common.EnergyParametersConstantsBE.Qve_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qve_we,Common.EnergyParametersConstantsBE.Qve_we_ParameterName, field, ref rowIndex);
 
-                AddCalculationResultsData(item.Qtr,Revit.Extentions.Common.EnergyParametersConstantsBE.Qtr_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qtr_wd,Revit.Extentions.Common.EnergyParametersConstantsBE.Qtr_wd_ParameterName, field, ref rowIndex);
-                AddCalculationResultsData(item.Qtr_we,Revit.Extentions.Common.EnergyParametersConstantsBE.Qtr_we_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qtr,Common.EnergyParametersConstantsBE.Qtr_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qtr_wd,Common.EnergyParametersConstantsBE.Qtr_wd_ParameterName, field, ref rowIndex);
+                AddCalculationResultsData(item.Qtr_we,Common.EnergyParametersConstantsBE.Qtr_we_ParameterName, field, ref rowIndex);
             }
         }
 
