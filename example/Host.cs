@@ -86,12 +86,17 @@ namespace BuildingEnergyHost
             {
                 Seen.Add(form.Text);
                 Console.WriteLine("[Dialog] " + form.Text);
-                if (answer == null && form.AcceptButton != null)
-                    form.AcceptButton.PerformClick();
-                else if (answer == null || !answer(form))
-                    form.Close();
-                if (form.Visible && answer == null)
-                    form.Close();
+                if (answer != null)
+                {
+                    if (!answer(form))
+                        form.Close();
+                }
+                else
+                {
+                    form.AcceptButton?.PerformClick();
+                    if (form.Visible)
+                        form.Close();
+                }
             }
         }
 

@@ -87,6 +87,12 @@ namespace Autodesk.Revit.DB
         public bool Insert(Definition definition, Binding binding)
         {
             document.CheckModifiable();
+            return Add(definition, binding);
+        }
+
+        /// <summary>Binds the definition (the host's part: also when loading a model file).</summary>
+        internal bool Add(Definition definition, Binding binding)
+        {
             if (Contains(definition)) return false;
             items.Add(new KeyValuePair<Definition, Binding>(definition, binding));
             foreach (var element in document.Elements) ApplyTo(element);

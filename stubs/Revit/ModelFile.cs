@@ -73,9 +73,7 @@ namespace Autodesk.Revit.DB
             foreach (string c in ((string)node.Attribute("categories")).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
                 categories.Insert(Category.GetCategory((BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), c)));
             Binding binding = (bool?)node.Attribute("typeBinding") == true ? (Binding)new TypeBinding(categories) : new InstanceBinding(categories);
-            document.openTransactions.Push(node);
-            document.ParameterBindings.Insert(new InternalDefinition((string)node.Attribute("name"), type), binding, BuiltInParameterGroup.PG_ENERGY_ANALYSIS);
-            document.openTransactions.Pop();
+            document.ParameterBindings.Add(new InternalDefinition((string)node.Attribute("name"), type) { ParameterGroup = BuiltInParameterGroup.PG_ENERGY_ANALYSIS }, binding);
         }
 
         static partial void ReadSpecial(Element element, XElement node);

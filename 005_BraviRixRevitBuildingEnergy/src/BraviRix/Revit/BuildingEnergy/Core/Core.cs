@@ -56,7 +56,6 @@ namespace BraviRix.Revit.BuildingEnergy.Core
                     ? new acEnergyAnalysisDetailModel(uiApp)
                     : new acEnergyAnalysisDetailModel(uiApp, transactionName, libraryLocation, transactionName);
                 model.TimeOutTimeInterval = 0;
-                EnergyCalculator.WriteParameterQ = false;
                 try
                 {
                     Result = Run(model);
@@ -118,14 +117,13 @@ namespace BraviRix.Revit.BuildingEnergy.Core
         /// </summary>
         private ParameterDefinitions LoadDefinitions()
         {
-            string normatives = CalculationStandard.GetNormativeLibraryPath(LibraryLocation);
-            string folder = CalculationStandard.GetDirectory(uiApp.ActiveUIDocument.Document, normatives, true, true);
+            string folder = CalculationStandard.GetStandardLibraryPath(uiApp.ActiveUIDocument.Document, LibraryLocation);
             if (folder == null)
             {
                 UtilitiesBE.ShowMessage("message009");
                 return null;
             }
-            return ParameterDefinitions.DeserializeXml(uiApp, Path.Combine(normatives, folder), "TransmitionBuiltInParameters.xml", "TransmitionBuiltInParameters.txt");
+            return ParameterDefinitions.DeserializeXml(uiApp, folder, "TransmitionBuiltInParameters.xml", "TransmitionBuiltInParameters.txt");
         }
 
         /// <summary>

@@ -18,9 +18,8 @@ namespace BraviRix.Revit.Extentions.Common
         public static ParameterDataManager Init(UIApplication uiApp)
         {
             var manager = new ParameterDataManager();
-            string normatives = CalculationStandard.GetNormativeLibraryPath(ConfigAppDomain.GetComponentLibaryPath());
-            string folder = CalculationStandard.GetDirectory(uiApp.ActiveUIDocument.Document, normatives, true, true);
-            string file = folder == null ? null : Path.Combine(normatives, folder, "TransmitionBuiltInParameters.txt");
+            string folder = CalculationStandard.GetStandardLibraryPath(uiApp.ActiveUIDocument.Document, ConfigAppDomain.GetComponentLibaryPath());
+            string file = folder == null ? null : Path.Combine(folder, "TransmitionBuiltInParameters.txt");
             if (file != null && File.Exists(file))
             {
                 foreach (string[] f in File.ReadAllLines(file).Select(l => l.Split('\t')).Where(f => f[0] == "PARAM" && f.Length > 7))

@@ -24,6 +24,17 @@ namespace BraviRix.Revit.Extentions.Common.Normatives
         }
 
         /// <summary>
+        /// The full path of the library folder of the project's standard, which must exist; null
+        /// when the project names none or the folder is missing.
+        /// </summary>
+        public static string GetStandardLibraryPath(Document doc, string libraryLocation)
+        {
+            string normatives = GetNormativeLibraryPath(libraryLocation);
+            string folder = GetDirectory(doc, normatives, true, true);
+            return folder == null ? null : Path.Combine(normatives, folder);
+        }
+
+        /// <summary>
         /// The folder of the standard the project information names: the whole name, or its first
         /// word when allowed; null when the project names none, or when the folder must exist and
         /// does not.
@@ -68,9 +79,7 @@ namespace BraviRix.Revit.Extentions.Common.Normatives
         public NormativeData(UIApplication uiApp, string libraryLocation)
         {
             _document = uiApp.ActiveUIDocument.Document;
-            string normatives = CalculationStandard.GetNormativeLibraryPath(libraryLocation);
-            string folder = CalculationStandard.GetDirectory(_document, normatives, true, true);
-            _directory = folder == null ? null : Path.Combine(normatives, folder);
+            _directory = CalculationStandard.GetStandardLibraryPath(_document, libraryLocation);
         }
 
         /// <summary>
