@@ -1,5 +1,4 @@
 using System.Data;
-using System.IO;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 
@@ -62,7 +61,5 @@ namespace BraviRix.Revit.Extentions.Common.Controls.DataReader
                 return ((DataRowView)Grid.CurrentRow.DataBoundItem).Row;
             }
         }
-
-        public string FileName { get { return Path.GetFileNameWithoutExtension(InitialFilePath); } }
     }
 }
