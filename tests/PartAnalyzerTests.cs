@@ -20,7 +20,7 @@ namespace BuildingEnergy.Tests
             List<Curve> outline = PartAnalyzer.GetPartProfile(part, front, out List<List<Curve>> openings);
             Assert.Equal(6 * Metre, outline.Sum(c => c.Length), 6);
             Assert.Equal(2 * Metre, openings.Single().Sum(c => c.Length), 6);
-            Assert.Equal(4, PartAnalyzer.GetPartOuterEdgeLoopCurveArray(part, front).Size);
+            Assert.Equal(4, PartAnalyzer.GetPartProfile(part, front).Count);
 
             ProfileCurveModel model = PartAnalyzer.GetPartProfileCurveModel(part, front);
             Assert.Equal(2 * Metre, model.OuterLoop.Max(c => c.GetEndPoint(0).X), 6);

@@ -37,12 +37,21 @@ namespace BuildingEnergy.Tests
         }
 
         [Fact]
-        public void MissingPsiTableWarnsAndGivesNothing()
+        public void MissingPsiTableOrColumnWarnsAndGivesNothing()
         {
-            string printed;
-            using (new DialogAnswerer())
-                printed = TestSupport.Printed(() => Assert.Null(LoadPsiValuesList.Load(new List<TextWithFilter>(), Path.GetTempPath())));
-            Assert.Contains("EnergyPsiValues.txt is missing or empty.", printed);
+            string folder = Path.Combine(Path.GetTempPath(), "be-psi-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            foreach (bool withTable in new[] { false, true })
+            {
+                if (withTable)
+                    File.WriteAllLines(Path.Combine(folder, "EnergyPsiValues.txt"), new[] {
+                        "GroupNr\tGroupTitle\tSubGroupNr\tParameter\tEnergyGroups\td1\tU1",
+                        "1\tCorner\t1\tPsi\tW\t0.3\t0.25" });
+                string printed;
+                using (new DialogAnswerer())
+                    printed = TestSupport.Printed(() => Assert.Null(LoadPsiValuesList.Load(new List<TextWithFilter>(), folder)));
+                Assert.Contains("EnergyPsiValues.txt is missing or empty.", printed);
+            }
         }
     }
 }
