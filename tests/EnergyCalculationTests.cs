@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Analysis;
 using BraviRix.Revit.BuildingEnergy.Analysis;
@@ -43,6 +45,91 @@ namespace BuildingEnergy.Tests
             // (2.5 * 30 + 15 * (20 - 15.714)) W/K * 200 days * 24 h / 1000, no gains
             Assert.Equal(668.571429, TestSupport.Value(host, 201, "Qel"), 4);
             Assert.Equal(668.571429, TestSupport.Value(host, 201, "Qh"), 4);
+        }
+
+        [Fact]
+        public void VentilationTakesItsDailyHoursOnceAndNeedsAVolumeAndTheSkyLosesHeat()
+        {
+            // room 1 ventilated mechanically with 100 m3/h, 10 h a day
+            var host = TestSupport.Open("TwoRooms.xml", m =>
+            {
+                m.Element("ProjectInformation").Add(Parameter("DailyHVACHours", "Number", "10"));
+                var elements = m.Elements().Where(e => e.Attribute("id") != null).ToList();
+                elements.First(e => (int)e.Attribute("id") == 20).Add(Parameter("Rse", "Number", "0.04"));
+                elements.First(e => (int)e.Attribute("id") == 201).Add(Parameter("MechanicalVentilation1", "YesNo", "1"),
+                    new XElement("Parameter", new XAttribute("builtin", "ROOM_SUPPLY_AIR_FLOW_PARAM"), new XAttribute("type", "HVACAirflow"), new XAttribute("value", "100")));
+            });
+            using (new DialogAnswerer())
+                Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, host.Run("cEnergyForSeason"));
+
+            // 0.3348 * 100 m3/h W/K * 30 K, 10 h on each of the 200 days
+            Assert.Equal(0.3348 * 100 * 30 * 200 * 10 / 1000, TestSupport.Value(host, 201, "Qev"), 4);
+            // no absorbed sunshine on the north wall (alpha 0): the sky takes Rse * U * A * 0.5 * 45 K,
+            // U without the outer surface resistance
+            Assert.Equal(-0.04 / (1 / 0.25 - 0.04) * 10 * 0.5 * 45, TestSupport.Value(host, 201, "Fi_sop"), 5);
+
+            // air changes from 1 l/s per m2 of floor, for a room whose volume is not computed
+            var noVolume = TestSupport.Open("SampleModel.xml", m =>
+            {
+                SetParameter(m.Element("ProjectInformation"), "ntv", "0");
+                m.Element("ProjectInformation").Add(Parameter("ntvp", "Number", "1"));
+                m.Elements("Element").First(e => (int)e.Attribute("id") == 202).Elements("Parameter")
+                    .First(p => (string)p.Attribute("builtin") == "ROOM_VOLUME").SetAttributeValue("value", "0");
+            });
+            using (new DialogAnswerer())
+                Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, noVolume.Run("cPowerCalculation"));
+            Assert.Equal(0, TestSupport.Value(noVolume, 202, "Hnv"));
+            Assert.True(TestSupport.Value(noVolume, 201, "Hnv") > 0);
+        }
+
+        private static XElement Parameter(string name, string type, string value)
+        {
+            return new XElement("Parameter", new XAttribute("name", name), new XAttribute("type", type), new XAttribute("value", value));
+        }
+
+        private static void SetParameter(XElement element, string name, string value)
+        {
+            element.Elements("Parameter").First(p => (string)p.Attribute("name") == name).SetAttributeValue("value", value);
+        }
+
+        [Fact]
+        public void EdgeInsulationLowersTheSlabLossAndABasementFloorTakesItsDepth()
+        {
+            // slab of 101 (30 m2, 22 m exposed, dt = 0.4 m wall + 2 / 0.3, B' below dt) with
+            // horizontal edge insulation 1 m wide, 0.1 m thick, lambda 0.04: d' = (0.1 / 0.04 - 0.1 / 2) * 2
+            var insulated = TestSupport.Open("SampleModel.xml", m =>
+            {
+                var slab = m.Elements("Element").First(e => (int)e.Attribute("id") == 110);
+                slab.Add(new XElement("Parameter", new XAttribute("name", "Dh"), new XAttribute("type", "Length"), new XAttribute("value", "1")),
+                    new XElement("Parameter", new XAttribute("name", "d_h"), new XAttribute("type", "Length"), new XAttribute("value", "0.1")),
+                    new XElement("Parameter", new XAttribute("name", "Liamda_h"), new XAttribute("type", "Number"), new XAttribute("value", "0.04")));
+            });
+            using (new DialogAnswerer())
+                Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, insulated.Run("cPowerCalculation"));
+            double bPrim = 30 / (0.5 * 22), dt = 0.4 + 2 / 0.3, dPrim = (0.1 / 0.04 - 0.1 / 2) * 2;
+            double deltaPsi = -2 / Math.PI * (Math.Log(1 / dt + 1) - Math.Log(1 / (dt + dPrim) + 1));
+            double u = 2 / (0.457 * bPrim + dt) + 2 * deltaPsi / bPrim;
+            Assert.Equal(30 * u + 22 * deltaPsi, TestSupport.Value(insulated, 201, "Hg"), 5);
+            Assert.True(TestSupport.Value(insulated, 201, "Hg") < 30 * 2 / (0.457 * bPrim + dt));
+            double weight = Math.Exp(-1 / 2.0);
+            Assert.Equal(0.37 * 22 * 2 * ((1 - weight) * Math.Log(2 / (dt + dPrim) + 1) + weight * Math.Log(2 / dt + 1)), TestSupport.Value(insulated, 201, "Hge"), 5);
+
+            // the west wall of 101 under ground (2.7 x 5 m, U 0.25) and the ground 1 m above the slab
+            var basement = TestSupport.Open("SampleModel.xml", m =>
+            {
+                SetParameter(m.Element("ProjectInformation"), "GroundElevation", "1");
+                var wall = m.Descendants("Surface").First(s => (string)s.Attribute("name") == "W-101-E-W");
+                wall.SetAttributeValue("name", "W-101-U-W");
+                wall.SetAttributeValue("type", "Underground");
+                wall.SetAttributeValue("gbxml", "UndergroundWall");
+            });
+            using (new DialogAnswerer())
+                Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, basement.Run("cPowerCalculation"));
+            double uWall = 2 * 2 / (Math.PI * 2.7) * (1 + 0.5 * dt / (dt + 2.7)) * Math.Log(2.7 / (2 / 0.25) + 1);
+            // B' = 30 / (0.5 * 5 m of underground wall), z' = 1 m
+            bPrim = 30 / (0.5 * 5);
+            double uFloor = 2 * 2 / (Math.PI * bPrim + dt + 0.5) * Math.Log(Math.PI * bPrim / (dt + 0.5) + 1);
+            Assert.Equal(13.5 * uWall + 30 * uFloor, TestSupport.Value(basement, 201, "Hg"), 5);
         }
 
         [Fact]

@@ -194,9 +194,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
           var teta_it_WE_pear_Celcius = GetTetaCelcius(se, EnergyParametersConstantsBE.Teta_it_WE_ParameterName);
 
           td_θit_WD = θit_WD - teta_it_WD_pear_Celcius;
-          // Both differences subtract the neighbour's weekday value. The neighbour's weekend
-          // temperature is read but not used here.
-          td_θit_WE = θit_WE - teta_it_WD_pear_Celcius;
+          td_θit_WE = θit_WE - teta_it_WE_pear_Celcius;
 
         }
         else
@@ -220,9 +218,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
           var teta_it_WE_pear_Celcius = GetTetaCelcius(se, EnergyParametersConstantsBE.Teta_it_WE_ParameterName);
 
           td_θit_WD = θit_WD - teta_it_WD_pear_Celcius;
-          // Both differences subtract the neighbour's weekday value. The neighbour's weekend
-          // temperature is read but not used here.
-          td_θit_WE = θit_WE - teta_it_WD_pear_Celcius;
+          td_θit_WE = θit_WE - teta_it_WE_pear_Celcius;
 
         }
         else 
@@ -408,7 +404,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
       // z' is the depth of the room's lower face below the ground elevation parameter, in meters.
       // A room above ground gives a negative z', which can make the log argument or the
       // denominator zero or negative.
-      var U = ((2.0 * _liamdaGR / (Math.PI * Bprim + 0.5 * zprim_feet)) * Math.Log((Math.PI * Bprim) / dt + 0.5 * zprim_feet + 1));
+      var U = ((2.0 * _liamdaGR / (Math.PI * Bprim + dt + 0.5 * zprim_feet)) * Math.Log((Math.PI * Bprim) / (dt + 0.5 * zprim_feet) + 1));
       baseElement.U = U;
       baseElement.dt = dt;
       var area = eS.AreaNetto;
@@ -480,9 +476,9 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
       // ground. Multiplying by λg turns it into an equivalent ground thickness.
       var Lh = d_h / liamda_h - d_h / _liamdaGR;
       d_hPrim = Lh * _liamdaGR;//11.3.19
-      // Edge insulation correction: ln(D/dt + 1) minus the same term with dt increased by d'. A
-      // zero liamda_h gives infinity in Lh.
-      return (_liamdaGR / Math.PI) * (Math.Log((Dh / dt) + 1) - Math.Log(Dh / (dt + d_hPrim) + 1));//11.3.17
+      // Edge insulation correction: the same term with dt increased by d' less ln(D/dt + 1), a
+      // negative value, so insulation lowers U. A zero liamda_h gives infinity in Lh.
+      return -(_liamdaGR / Math.PI) * (Math.Log((Dh / dt) + 1) - Math.Log(Dh / (dt + d_hPrim) + 1));//11.3.17
     }
     private double GetDeltaPsiVertical(Autodesk.Revit.DB.Element element, double dt, ref double Dv, ref double d_vPrim)
     {
@@ -493,7 +489,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
       var Lv = d_v / liamda_v - d_v / _liamdaGR;
       d_vPrim = Lv * _liamdaGR;//11.3.20
       // Vertical insulation counts with doubled depth 2·Dv, unlike the horizontal case.
-      return (_liamdaGR / Math.PI) * (Math.Log(2 * Dv / dt + 1) - Math.Log((2 * Dv / (dt + d_vPrim) + 1)));//11.3.18
+      return -(_liamdaGR / Math.PI) * (Math.Log(2 * Dv / dt + 1) - Math.Log((2 * Dv / (dt + d_vPrim) + 1)));//11.3.18
     }
 
     private double Get_dt(agaEnergyAnalysisSurface sur)

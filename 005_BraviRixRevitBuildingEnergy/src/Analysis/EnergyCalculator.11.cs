@@ -268,9 +268,8 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                                         {
                                             // On the reversed side, a match with the adjoining
                                             // room means this room is on the external side, so ke
-                                            // is used. A match with this room gives ki. With no
-                                            // adjoining room set, the mapping is the same as in
-                                            // the non-reversed case.
+                                            // is used. A match with this room gives ki, whether or
+                                            // not an adjoining room is set.
                                             if (isReversWall)
                                             {
                                                 if (agaEnergyAnalysisSurface.ToRoomSpatialElement != null)
@@ -288,7 +287,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                                                 {
                                                     if (tspatialElement.UniqueId == room.UniqueId)
                                                     {
-                                                        k = ParameterUtils.GetParameterValueAsDoubleNotNullable(revitTypeObject, EnergyParametersConstantsBE.ke_ParameterName);
+                                                        k = ParameterUtils.GetParameterValueAsDoubleNotNullable(revitTypeObject, EnergyParametersConstantsBE.ki_ParameterName);
                                                     }
                                                     else if (agaEnergyAnalysisSurface.ToRoomSpatialElement != null && tspatialElement.UniqueId == agaEnergyAnalysisSurface.ToRoomSpatialElement.UniqueId)
                                                     {

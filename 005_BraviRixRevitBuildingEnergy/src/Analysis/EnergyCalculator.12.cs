@@ -534,8 +534,9 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                 // This converts the area-specific rate _ntvp (l/s per m2) into air changes per
                 // hour. The steps are: multiply by 0.001 to get m3, divide by 1/3600 to get
                 // per-hour, then scale by area over volume. For example, 0.5 l/s·m2 with 20 m2 and
-                // 50 m3 gives 0.5 × 0.001 × 3600 × 20 / 50 = 0.72 per hour.
-                NnN = ntvp * 0.001 / ntv_per_h * rm_Area / rm_volume;
+                // 50 m3 gives 0.5 × 0.001 × 3600 × 20 / 50 = 0.72 per hour. A room without volume
+                // has no air to change.
+                NnN = rm_volume > 0 ? ntvp * 0.001 / ntv_per_h * rm_Area / rm_volume : 0;
             }
             else
             {

@@ -74,11 +74,21 @@ public partial class EnergyCalculator
 
    #region aux-Heated
    /// <summary>
+   /// The spaces IsHeated1 has reached since IsHeated started the check.
+   /// </summary>
+   private readonly System.Collections.Generic.HashSet<agaEnergyAnalysisSpace> _isHeatedVisited = new System.Collections.Generic.HashSet<agaEnergyAnalysisSpace>();
+
+   /// <summary>
    /// Decides whether the space counts as heated. Every exit stores its result through
    /// Set_WarmSpace. The space's own heated flag wins before any wall is looked at.
    /// </summary>
    private bool IsHeated1(agaEnergyAnalysisSpace space)
    {
+      // An unheated answer ends the whole check at once, so a space reached again is heated or
+      // still being checked, and leaves the answer to the other walls; rooms in a ring end.
+      if (!_isHeatedVisited.Add(space))
+         return true;
+
       var ret = false;
       var spatialElement = space.SpatialElement;
 
@@ -166,6 +176,7 @@ public partial class EnergyCalculator
             return ret;
          }
 
+         _isHeatedVisited.Clear();
          if (!IsHeated1(spq))
          {
             ret = false;

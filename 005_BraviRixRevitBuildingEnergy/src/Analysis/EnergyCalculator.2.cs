@@ -212,9 +212,9 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                         break;
                 }
 
-                // This runs after the switch, so the value read from TetaEMN in Numeric mode is
-                // always replaced by the outdoor design temperature.
-                this._tetaEMNCelcius = this._teta_et_Celcius;
+                // Only Numeric mode reads TetaEMN; otherwise it is the outdoor design temperature.
+                if (this._tetaCalculationMethod != TetaCalculationMethodEnum.Numeric)
+                    this._tetaEMNCelcius = this._teta_et_Celcius;
 
                 // The energy data source takes precedence over spatial elements when both are set.
                 if (_energyData != null)

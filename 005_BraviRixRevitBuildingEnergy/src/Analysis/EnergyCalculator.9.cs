@@ -54,8 +54,8 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                 double Ff1 = Get_Ff1(Inclination);
                 double DeltaTetaSSm = 45;
                 // Opaque gain uses absorbed radiation minus sky radiation loss, with a fixed 45 K
-                // sky temperature difference; the absolute value keeps it non-negative.
-                fi_sop = Rse * Uvalue * area * Math.Abs(alpha * Is - Ff1 * DeltaTetaSSm);
+                // sky temperature difference; it is negative when the sky takes more than the sun gives.
+                fi_sop = Rse * Uvalue * area * (alpha * Is - Ff1 * DeltaTetaSSm);
             }
             // Both gains are always overwritten, so an element that changes type does not keep a
             // stale value.
@@ -351,12 +351,11 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                 }
 
                 double TetaEMN = this.GetTemperatureDiferenceTetaEMN(se, Revit.Extentions.Common.EnergyParametersConstantsBE.Teta_it_WD_ParameterName);
-                // Unlike the other flows this also multiplies by the daily HVAC hours dh, so the
-                // result scales with dh × 24.
-                double qev_wd = Hev * TetaEMN * this._UsageDaysPerMonth * 24 * dh * Math.Pow(10, -3);
+                // Unlike the other flows this counts the daily HVAC hours dh instead of 24.
+                double qev_wd = Hev * TetaEMN * this._UsageDaysPerMonth * dh * Math.Pow(10, -3);
 
                 TetaEMN = this.GetTemperatureDiferenceTetaEMN(se, Revit.Extentions.Common.EnergyParametersConstantsBE.Teta_it_WE_ParameterName);
-                double qev_we = Hev * TetaEMN * this._WeekendDaysPerMonth * 24 * dhwe * Math.Pow(10, -3);
+                double qev_we = Hev * TetaEMN * this._WeekendDaysPerMonth * dhwe * Math.Pow(10, -3);
 
                 double qev = qev_wd + qev_we;
 

@@ -630,10 +630,10 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 			switch (h2)
 			{
 				case GroundCalculationAlgorithmEnum.OnGroundHorizontal:
-					// The horizontal formula uses Exp(D/delta), while the vertical one uses
+					// The horizontal formula uses Exp(-D/delta), while the vertical one uses
 					// Exp(-2*D/delta); the two formulas are kept separate to match each insulation
 					// type.
-					baseElement.Hge = 0.37 * p * _liamdaGR * ((1 - Math.Exp(D / _delta)) * Math.Log(_delta / (dt + dPrim) + 1) + Math.Exp(D / _delta) * Math.Log(_delta / dt + 1));
+					baseElement.Hge = 0.37 * p * _liamdaGR * ((1 - Math.Exp(-D / _delta)) * Math.Log(_delta / (dt + dPrim) + 1) + Math.Exp(-D / _delta) * Math.Log(_delta / dt + 1));
 					break;
 				case GroundCalculationAlgorithmEnum.OnGroundVertical:
 					baseElement.Hge = 0.37 * p * _liamdaGR * ((1 - Math.Exp(-2 * D / _delta)) * Math.Log(_delta / (dt + dPrim) + 1) + Math.Exp(-2 * D / _delta) * Math.Log(_delta / dt + 1));
