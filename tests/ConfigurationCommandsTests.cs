@@ -97,11 +97,13 @@ namespace BuildingEnergy.Tests
                     Button(f, "pbLiamda_h").PerformClick();
                     return true;
                 }
-                TestSupport.Find<TextBox>(f, "Dh").Text = "0.6";
+                // a number that does not read keeps the form open on its box
+                TestSupport.Find<TextBox>(f, "Dh").Text = shown == 2 ? "0,6 m" : "0.6";
                 Button(f, "buttonOK").PerformClick();
                 return true;
             }))
                 Assert.Equal(Result.Succeeded, host.Run("cModifyElements"));
+            Assert.Equal(3, shown);
             // picked: the 150 mm interior wall, U 1.5: lambda = 1.5 * 0.15, shown to 2 places; thickness 0.15
             Assert.Equal(0.22, TestSupport.Value(host, 1000, "Liamda_h"), 6);
             Assert.Equal(0.15, TestSupport.Value(host, 1000, "d_h"), 6);
@@ -119,6 +121,24 @@ namespace BuildingEnergy.Tests
                 Assert.Equal(Result.Succeeded, floor.Run("cModifyElements1", 110));
             Assert.Equal(1, TestSupport.Value(floor, 110, "Dv"), 6);
             Assert.DoesNotContain(floor.Changes(), c => c.StartsWith("1000 "));
+
+            // a yes/no parameter in the list gets its check box
+            string library = Path.Combine(Path.GetTempPath(), "be-library-yes-no");
+            Directory.CreateDirectory(library);
+            var list = XElement.Load(Path.Combine(Host.PluginFolder, "Library", "GroundFloorParameters.xml"));
+            list.AddFirst(XElement.Parse("<EnergyParameter><Name>DepartmentAnalysis</Name><Type>Bool</Type><AllowPick>false</AllowPick></EnergyParameter>"));
+            list.Save(Path.Combine(library, "GroundFloorParameters.xml"));
+            var yesNo = TestSupport.Open("SampleModel.xml", m => { }, library);
+            using (new DialogAnswerer(f =>
+            {
+                TestSupport.Find<CheckBox>(f, "DepartmentAnalysis").Checked = true;
+                TestSupport.Find<TextBox>(f, "Dh").Text = "0.6";
+                Button(f, "buttonOK").PerformClick();
+                return true;
+            }))
+                Assert.Equal(Result.Succeeded, yesNo.Run("cModifyElements"));
+            Assert.Equal(1, yesNo.Document.ProjectInformation.LookupParameter("DepartmentAnalysis").AsInteger());
+            Assert.Equal(0.6, TestSupport.Value(yesNo, 1000, "Dh"), 6);
 
             string printed;
             using (new DialogAnswerer())

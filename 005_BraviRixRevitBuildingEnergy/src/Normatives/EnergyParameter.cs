@@ -105,9 +105,8 @@ namespace BraviRix.Revit.BuildingEnergy.Normatives
                 return false;
             }
 
-            // Compares hash codes rather than names, so any object whose hash matches the Name
-            // hash counts as equal, including objects of another type.
-            return obj.GetHashCode() == GetHashCode();
+            // Two parameters are equal when their names are.
+            return obj is EnergyParameter other && other.Name == Name;
         }
 
         /// <summary>

@@ -265,6 +265,9 @@ namespace BraviRix.Revit.BuildingEnergy.Normatives
                         {
                             parameterValue.Checked = revitParam.AsInteger() > 0;
                         }
+                        parameterValue.Name = param.Name;
+
+                        contentTablePanel.Controls.Add(parameterValue, 1, i);
                     }
                     else
                     {
@@ -594,7 +597,8 @@ namespace BraviRix.Revit.BuildingEnergy.Normatives
                     pIndex++;
                     EnergyParameter param = _parameters[pIndex];
                     // Each value is written to every element that has the parameter. Elements
-                    // without it are skipped. Parse errors are not caught here.
+                    // without it are skipped. A number that does not parse keeps the form open on
+                    // its box; Cancel then rolls back what was written.
                     foreach (var element in _elements)
                     {
                         Parameter revitParameter = BraviRix.ElementUtils.ParameterUtils.GetParameter(element, param.Name);
@@ -607,12 +611,22 @@ namespace BraviRix.Revit.BuildingEnergy.Normatives
                                 switch (param.Type)
                                 {
                                     case EnergyParameter.ValueType.Int:
-                                        revitParameter.Set(Int32.Parse(textBox.Text));
+                                        if (!Int32.TryParse(textBox.Text, out int intValue))
+                                        {
+                                            textBox.Focus();
+                                            return;
+                                        }
+                                        revitParameter.Set(intValue);
                                         break;
                                     case EnergyParameter.ValueType.Number:
                                         // Text is read in the display unit and converted to Revit
                                         // internal units before it is stored.
-                                        double value = UnitUtilities.MyUnit.CovertToAPI(Double.Parse(textBox.Text), revitParameter.DisplayUnitType);
+                                        if (!Double.TryParse(textBox.Text, out double number))
+                                        {
+                                            textBox.Focus();
+                                            return;
+                                        }
+                                        double value = UnitUtilities.MyUnit.CovertToAPI(number, revitParameter.DisplayUnitType);
                                         revitParameter.Set(value);
                                         break;
                                     case EnergyParameter.ValueType.Text:

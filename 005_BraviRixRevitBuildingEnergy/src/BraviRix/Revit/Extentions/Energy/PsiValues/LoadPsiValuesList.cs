@@ -227,17 +227,17 @@ namespace BraviRix.Revit.Extentions.Energy.PsiValues
                 foreach (PsiValueSubGroup sg in group.SubGroups.Values)
                 {
                     // A failure on one subgroup is swallowed so that the remaining images still
-                    // load.
+                    // load; its key and text are set before the image is looked up.
                     try
                     {
                         // For group "3" and subgroup "2" this looks up "energy_psi_3_2" and shows
                         // "3.2" in the list. The as cast leaves the image null when the resource
                         // is not a Bitmap.
                         string key = "energy_psi_" + group.Nr + "_" + sg.Nr;
-                        Bitmap item = rm.GetObject(key) as Bitmap;
-
                         sg.ListItemKey = group.Nr + "." + sg.Nr;
                         sg.ListItemText = group.Nr + "." + sg.Nr;
+                        Bitmap item = rm.GetObject(key) as Bitmap;
+
                         sg.ListItemLargeImage = item;
                     }
                     catch (Exception) { }
