@@ -40,6 +40,20 @@ namespace BuildingEnergy.Tests
         }
 
         [Fact]
+        public void ApplicationDataRenamesAFileAndLosesNoneOnAFailedOrEmptyRename()
+        {
+            ApplicationData.SerializeXml(new List<string> { "a" }, "rename.xml");
+            ApplicationData.SerializeXml(new List<string> { "b" }, "renamed.xml");
+            ApplicationData.RenameFile("rename.xml", "renamed.xml");
+            Assert.Equal(new[] { "a" }, (List<string>)ApplicationData.DeserializeXml(typeof(List<string>), "renamed.xml"));
+            Assert.Null(ApplicationData.DeserializeXml(typeof(List<string>), "rename.xml"));
+
+            ApplicationData.RenameFile("rename.xml", "renamed.xml");
+            ApplicationData.RenameFile("renamed.xml", "renamed.xml");
+            Assert.Equal(new[] { "a" }, (List<string>)ApplicationData.DeserializeXml(typeof(List<string>), "renamed.xml"));
+        }
+
+        [Fact]
         public void LibraryPathsAreStoredUnderTheT4BPrefixAndRemovedInEveryForm()
         {
             var app = new UIControlledApplication(new ControlledApplication());

@@ -764,7 +764,7 @@ namespace BraviRix.Utilities.AppDomainUtils
 
         /// <summary>
         /// Get object deserialized from xml file.  
-        /// Returns null if the file is missing or cannot be deserialized.
+        /// Returns null if the file is missing or, with catchExceptions, cannot be deserialized.
         /// </summary>
         /// <param name="oSerializationClass"></param>
         /// <param name="sFileName"></param>
@@ -772,8 +772,9 @@ namespace BraviRix.Utilities.AppDomainUtils
         /// <returns></returns>
         public static object DeserializeXml(Type oSerializationClass, string sFileName, bool catchExceptions)
         {
-            // Any exception, including one from deserialization, returns null. A corrupt file and
-            // a missing file look the same to the caller.
+            // A missing file returns null. With catchExceptions, an exception from
+            // deserialization returns null too, so a corrupt file looks the same to the caller;
+            // without it the exception reaches the caller.
             try
             {
                 string fullPath = ApplicationData.GetFileName(sFileName, false);
@@ -786,7 +787,7 @@ namespace BraviRix.Utilities.AppDomainUtils
                     return null;
                 }
             }
-            catch (Exception ex)
+            catch (Exception ex) when (catchExceptions)
             {
                 return null;
             }
@@ -826,11 +827,13 @@ namespace BraviRix.Utilities.AppDomainUtils
             try
             {
                 string olfPath = ApplicationData.GetFileName(pathOld, false);
-                // The target is cleared first, because File.Copy without overwrite throws when the
-                // target exists. Copy-then-delete leaves the old file in place if the copy fails.
-                // Errors are swallowed.
-                string newPath = ApplicationData.GetFileName(pathNew, true);
-                File.Copy(olfPath, newPath);
+                // The copy replaces the target only when the old file can be read, and
+                // copy-then-delete leaves the old file in place if the copy fails. A file renamed
+                // to its own name stays as it is. Errors are swallowed.
+                string newPath = ApplicationData.GetFileName(pathNew, false);
+                if (olfPath == newPath)
+                    return;
+                File.Copy(olfPath, newPath, true);
 
                 File.Delete(olfPath);
             }

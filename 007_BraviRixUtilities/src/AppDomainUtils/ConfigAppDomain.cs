@@ -193,7 +193,7 @@ namespace BraviRix.Utilities.AppDomainUtils
             try
             {
                 string helpUrl = GetHelpUrl();
-                if (helpUrl != null)
+                if (!string.IsNullOrEmpty(helpUrl))
                 {
                     HttpLinkLauncher.OpenLink(helpUrl);
                 }
