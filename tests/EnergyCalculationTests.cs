@@ -12,12 +12,22 @@ using Xunit;
 namespace BuildingEnergy.Tests
 {
     /// <summary>
-    /// The rules of the calculation, on the two rooms of TwoRooms.xml: each has a north wall of
-    /// 10 m2 with U 0.25 (2.5 W/K) and they share a wall of 10 m2 with U 1.5 (15 W/K); room 1 is
-    /// heated to 20 C, outdoors is -10 C.
+    /// The rules of the calculation, on the sample house and on the two rooms of TwoRooms.xml:
+    /// each has a north wall of 10 m2 with U 0.25 (2.5 W/K) and they share a wall of 10 m2 with
+    /// U 1.5 (15 W/K); room 1 is heated to 20 C, outdoors is -10 C.
     /// </summary>
     public class EnergyCalculationTests
     {
+        private static XElement Parameter(string name, string type, string value)
+        {
+            return new XElement("Parameter", new XAttribute("name", name), new XAttribute("type", type), new XAttribute("value", value));
+        }
+
+        private static void SetParameter(XElement element, string name, string value)
+        {
+            element.Elements("Parameter").First(p => (string)p.Attribute("name") == name).SetAttributeValue("value", value);
+        }
+
         [Fact]
         public void UnheatedRoomTakesTheBalanceTemperatureAndTheHeatedRoomSumsItsFlows()
         {
@@ -82,16 +92,6 @@ namespace BuildingEnergy.Tests
             Assert.True(TestSupport.Value(noVolume, 201, "Hnv") > 0);
         }
 
-        private static XElement Parameter(string name, string type, string value)
-        {
-            return new XElement("Parameter", new XAttribute("name", name), new XAttribute("type", type), new XAttribute("value", value));
-        }
-
-        private static void SetParameter(XElement element, string name, string value)
-        {
-            element.Elements("Parameter").First(p => (string)p.Attribute("name") == name).SetAttributeValue("value", value);
-        }
-
         [Fact]
         public void EdgeInsulationLowersTheSlabLossAndABasementFloorTakesItsDepth()
         {
@@ -100,9 +100,7 @@ namespace BuildingEnergy.Tests
             var insulated = TestSupport.Open("SampleModel.xml", m =>
             {
                 var slab = m.Elements("Element").First(e => (int)e.Attribute("id") == 110);
-                slab.Add(new XElement("Parameter", new XAttribute("name", "Dh"), new XAttribute("type", "Length"), new XAttribute("value", "1")),
-                    new XElement("Parameter", new XAttribute("name", "d_h"), new XAttribute("type", "Length"), new XAttribute("value", "0.1")),
-                    new XElement("Parameter", new XAttribute("name", "Liamda_h"), new XAttribute("type", "Number"), new XAttribute("value", "0.04")));
+                slab.Add(Parameter("Dh", "Length", "1"), Parameter("d_h", "Length", "0.1"), Parameter("Liamda_h", "Number", "0.04"));
             });
             using (new DialogAnswerer())
                 Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, insulated.Run("cPowerCalculation"));
