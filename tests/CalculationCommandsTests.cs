@@ -57,8 +57,7 @@ namespace BuildingEnergy.Tests
         [Fact]
         public void CoolingPowerWritesTheCoolingLoadsOnASummerDay()
         {
-            var host = TestSupport.Open("SampleModel.xml", m => m.Element("ProjectInformation").Elements("Parameter")
-                .First(p => (string)p.Attribute("name") == "Teta_et").SetAttributeValue("value", "32"));
+            var host = TestSupport.Open("SampleModel.xml", m => TestSupport.SetParameter(m.Element("ProjectInformation"), "Teta_et", "32"));
             using (new DialogAnswerer())
                 Assert.Equal(Result.Succeeded, host.Run("cPowerCalculationCool"));
             double ph = TestSupport.Value(host, 201, "Ph");

@@ -18,16 +18,6 @@ namespace BuildingEnergy.Tests
     /// </summary>
     public class EnergyCalculationTests
     {
-        private static XElement Parameter(string name, string type, string value)
-        {
-            return new XElement("Parameter", new XAttribute("name", name), new XAttribute("type", type), new XAttribute("value", value));
-        }
-
-        private static void SetParameter(XElement element, string name, string value)
-        {
-            element.Elements("Parameter").First(p => (string)p.Attribute("name") == name).SetAttributeValue("value", value);
-        }
-
         [Fact]
         public void UnheatedRoomTakesTheBalanceTemperatureAndTheHeatedRoomSumsItsFlows()
         {
@@ -63,10 +53,10 @@ namespace BuildingEnergy.Tests
             // room 1 ventilated mechanically with 100 m3/h, 10 h a day
             var host = TestSupport.Open("TwoRooms.xml", m =>
             {
-                m.Element("ProjectInformation").Add(Parameter("DailyHVACHours", "Number", "10"));
+                m.Element("ProjectInformation").Add(TestSupport.Parameter("DailyHVACHours", "Number", "10"));
                 var elements = m.Elements().Where(e => e.Attribute("id") != null).ToList();
-                elements.First(e => (int)e.Attribute("id") == 20).Add(Parameter("Rse", "Number", "0.04"));
-                elements.First(e => (int)e.Attribute("id") == 201).Add(Parameter("MechanicalVentilation1", "YesNo", "1"),
+                elements.First(e => (int)e.Attribute("id") == 20).Add(TestSupport.Parameter("Rse", "Number", "0.04"));
+                elements.First(e => (int)e.Attribute("id") == 201).Add(TestSupport.Parameter("MechanicalVentilation1", "YesNo", "1"),
                     new XElement("Parameter", new XAttribute("builtin", "ROOM_SUPPLY_AIR_FLOW_PARAM"), new XAttribute("type", "HVACAirflow"), new XAttribute("value", "100")));
             });
             using (new DialogAnswerer())
@@ -81,8 +71,8 @@ namespace BuildingEnergy.Tests
             // air changes from 1 l/s per m2 of floor, for a room whose volume is not computed
             var noVolume = TestSupport.Open("SampleModel.xml", m =>
             {
-                SetParameter(m.Element("ProjectInformation"), "ntv", "0");
-                m.Element("ProjectInformation").Add(Parameter("ntvp", "Number", "1"));
+                TestSupport.SetParameter(m.Element("ProjectInformation"), "ntv", "0");
+                m.Element("ProjectInformation").Add(TestSupport.Parameter("ntvp", "Number", "1"));
                 m.Elements("Element").First(e => (int)e.Attribute("id") == 202).Elements("Parameter")
                     .First(p => (string)p.Attribute("builtin") == "ROOM_VOLUME").SetAttributeValue("value", "0");
             });
@@ -100,7 +90,7 @@ namespace BuildingEnergy.Tests
             var insulated = TestSupport.Open("SampleModel.xml", m =>
             {
                 var slab = m.Elements("Element").First(e => (int)e.Attribute("id") == 110);
-                slab.Add(Parameter("Dh", "Length", "1"), Parameter("d_h", "Length", "0.1"), Parameter("Liamda_h", "Number", "0.04"));
+                slab.Add(TestSupport.Parameter("Dh", "Length", "1"), TestSupport.Parameter("d_h", "Length", "0.1"), TestSupport.Parameter("Liamda_h", "Number", "0.04"));
             });
             using (new DialogAnswerer())
                 Assert.Equal(Autodesk.Revit.UI.Result.Succeeded, insulated.Run("cPowerCalculation"));
@@ -115,7 +105,7 @@ namespace BuildingEnergy.Tests
             // the west wall of 101 under ground (2.7 x 5 m, U 0.25) and the ground 1 m above the slab
             var basement = TestSupport.Open("SampleModel.xml", m =>
             {
-                SetParameter(m.Element("ProjectInformation"), "GroundElevation", "1");
+                TestSupport.SetParameter(m.Element("ProjectInformation"), "GroundElevation", "1");
                 var wall = m.Descendants("Surface").First(s => (string)s.Attribute("name") == "W-101-E-W");
                 wall.SetAttributeValue("name", "W-101-U-W");
                 wall.SetAttributeValue("type", "Underground");

@@ -45,6 +45,18 @@ namespace BuildingEnergy.Tests
             return new Host(path, libraryPath);
         }
 
+        /// <summary>A model file's parameter element.</summary>
+        public static XElement Parameter(string name, string type, string value)
+        {
+            return new XElement("Parameter", new XAttribute("name", name), new XAttribute("type", type), new XAttribute("value", value));
+        }
+
+        /// <summary>Sets the value of the element's named parameter in the model file.</summary>
+        public static void SetParameter(XElement element, string name, string value)
+        {
+            element.Elements("Parameter").First(p => (string)p.Attribute("name") == name).SetAttributeValue("value", value);
+        }
+
         /// <summary>The parameter's value in display units (metres, C, W, kWh).</summary>
         public static double Value(Host host, int id, string name)
         {
