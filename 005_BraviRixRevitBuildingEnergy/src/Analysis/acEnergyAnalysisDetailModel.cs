@@ -422,8 +422,8 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 
                     var nodeSurface = nodeSurfaceType.Nodes.Add (surfaceEA.name);
                     var cm = new TreeViewNodeCommands (TreeViewNodeCommandType.TreeListViewForm, ref surface);
-                    object object2 = table;
-                    cm.AddCommand (TreeViewNodeCommandType.WriteDataTable, ref object2);
+                    object tableObject = table;
+                    cm.AddCommand (TreeViewNodeCommandType.WriteDataTable, ref tableObject);
                     nodeSurface.Tag = cm;
 
                     double areaNetto = 0.0;
@@ -465,13 +465,13 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                     object s1 = surface;
                     var table = GetDataTableEnergy ();
 
-                    agaDataBase sd1 = surface;
-                    SetRow (ref dt, ref table, ref sd1);
+                    agaDataBase baseElement = surface;
+                    SetRow (ref dt, ref table, ref baseElement);
 
                     var nodeSurface = nodeSurfaceType.Nodes.Add (surfaceEA.item.EnergyElement.Name);
                     var cm = new TreeViewNodeCommands (TreeViewNodeCommandType.TreeListViewForm, ref s1);
-                    object object2 = table;
-                    cm.AddCommand (TreeViewNodeCommandType.WriteDataTable, ref object2);
+                    object tableObject = table;
+                    cm.AddCommand (TreeViewNodeCommandType.WriteDataTable, ref tableObject);
                     nodeSurface.Tag = cm;
 
                     this.SetSurfaces (ref surface, ref nodeSurface);
@@ -495,9 +495,9 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 
             try {
                 var number = room.Number;
-                var string1 = "";
+                var toRoom = "";
                 var i = 0;
-                var string3 = "";
+                var exposure = "";
                 // Names are read as dash-separated fields: orientation, then one or two room
                 // numbers, then exposure, then type. A third field of "E", "I" or "U" is taken as
                 // the exposure, so only one room number is present. Otherwise the neighbour is
@@ -507,23 +507,23 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                 rv.Orientation = s[i];
                 i++;
                 var toRoomN1 = s[i];
-                var string2 = "";
+                var secondNumber = "";
                 i++;
                 var toRoomN2 = s[i];
                 if (toRoomN2 == "E" || toRoomN2 == "I" || toRoomN2 == "U") {
-                    string3 = toRoomN2;
+                    exposure = toRoomN2;
                 } else {
-                    string2 = toRoomN2;
+                    secondNumber = toRoomN2;
                     if (toRoomN1 != number) {
-                        string1 = toRoomN1;
-                    } else if (string2 != number) {
-                        string1 = string2;
+                        toRoom = toRoomN1;
+                    } else if (secondNumber != number) {
+                        toRoom = secondNumber;
                     }
                     i++;
-                    string3 = s[i];
+                    exposure = s[i];
                 }
-                rv.ToRoom = string1;
-                rv.Exposure = string3;
+                rv.ToRoom = toRoom;
+                rv.Exposure = exposure;
                 i++;
                 rv.Type = s[i];
             } catch { }
@@ -539,30 +539,30 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 
             try {
                 var number = room.Number;
-                var string1 = "";
+                var toRoom = "";
                 var i = 0;
-                var string3 = "";
+                var exposure = "";
                 var s = name.Split ('-');
                 rv.Orientation = s[i];
                 i++;
                 var toRoomN1 = s[i];
-                var string2 = "";
+                var secondNumber = "";
                 i++;
                 var toRoomN2 = s[i];
                 if (toRoomN2 == "E" || toRoomN2 == "I" || toRoomN2 == "U") {
-                    string3 = toRoomN2;
+                    exposure = toRoomN2;
                 } else {
-                    string2 = toRoomN2;
+                    secondNumber = toRoomN2;
                     if (toRoomN1 != number) {
-                        string1 = toRoomN1;
-                    } else if (string2 != number) {
-                        string1 = string2;
+                        toRoom = toRoomN1;
+                    } else if (secondNumber != number) {
+                        toRoom = secondNumber;
                     }
                     i++;
-                    string3 = s[i];
+                    exposure = s[i];
                 }
-                rv.ToRoom = string1;
-                rv.Exposure = string3;
+                rv.ToRoom = toRoom;
+                rv.Exposure = exposure;
                 i++;
                 rv.Type = s[i];
             } catch { }
@@ -597,13 +597,13 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                     object surface = s1;
                     var table = GetDataTableEnergy ();
 
-                    agaDataBase sd1 = s1;
-                    SetRow (ref dt, ref table, ref sd1);
+                    agaDataBase baseElement = s1;
+                    SetRow (ref dt, ref table, ref baseElement);
 
                     var nodeSurface = nodeSurfaceType.Nodes.Add (surfaceEA.item.Name);
                     var cm = new TreeViewNodeCommands (TreeViewNodeCommandType.TreeListViewForm, ref surface);
-                    object object2 = table;
-                    cm.AddCommand (TreeViewNodeCommandType.WriteDataTable, ref object2);
+                    object tableObject = table;
+                    cm.AddCommand (TreeViewNodeCommandType.WriteDataTable, ref tableObject);
                     nodeSurface.Tag = cm;
                 }
             }
@@ -985,9 +985,9 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
             Progress.ProgressMargue();
             Progress.HideCancelButton();
 
-            List<EnergyAnalysisUnheatedSpacesData> lu = null;
-            List<string> ixUnheatedSpacesWithIs1 = null;
-            if (!_energyCalculator.RecalculateUnheatedTetaInit(ref lu, ref ixUnheatedSpacesWithIs1))
+            List<EnergyAnalysisUnheatedSpacesData> unheatedSpaces = null;
+            List<string> unheatedRoomIds = null;
+            if (!_energyCalculator.RecalculateUnheatedTetaInit(ref unheatedSpaces, ref unheatedRoomIds))
             {
                 // These early returns happen before the sub-transaction starts, so nothing needs
                 // rolling back.
@@ -996,15 +996,15 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 
             // A null list after a successful init still counts as failure. An empty list just
             // skips the unheated step.
-            if (lu == null)
+            if (unheatedSpaces == null)
             {
                 return false;
             }
 
-            if (lu.Count > 0)
+            if (unheatedSpaces.Count > 0)
             {
                 Progress.SetStatus(Localization.GetString("message003"));
-                if (!_energyCalculator.RecalculateUnheatedTeta_01(lu, ixUnheatedSpacesWithIs1, EnergyParametersConstantsBE.Teta_it_ParameterName, true, 5, null))
+                if (!_energyCalculator.RecalculateUnheatedTeta_01(unheatedSpaces, unheatedRoomIds, EnergyParametersConstantsBE.Teta_it_ParameterName, true, 5, null))
                 { 
                     return false;
                 }
@@ -1090,12 +1090,12 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                 // well. On the first round, RecalculateTeta sets them from the space data instead.
                 if (!_firstRound)
                 {
-                    if (!_energyCalculator.RecalculateUnheatedTeta_01(lu, ixUnheatedSpacesWithIs1, EnergyParametersConstantsBE.Teta_it_WD_ParameterName, true, 5, null))
+                    if (!_energyCalculator.RecalculateUnheatedTeta_01(unheatedSpaces, unheatedRoomIds, EnergyParametersConstantsBE.Teta_it_WD_ParameterName, true, 5, null))
                     { 
                         t.RollBack();
                         return false;
                     }
-                    if (!_energyCalculator.RecalculateUnheatedTeta_01(lu, ixUnheatedSpacesWithIs1, EnergyParametersConstantsBE.Teta_it_WE_ParameterName, true, 5, null))
+                    if (!_energyCalculator.RecalculateUnheatedTeta_01(unheatedSpaces, unheatedRoomIds, EnergyParametersConstantsBE.Teta_it_WE_ParameterName, true, 5, null))
                     { 
                         t.RollBack();
                         return false;
@@ -1261,25 +1261,25 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
             try
             {
                 var roomName = space.SpatialElement.Name;
-                var horizontalSurfacesWithCondition = space.Surfaces
+                var exteriorWalls = space.Surfaces
                     .Select (item => new { item = item, st = item.EnergyElement.SurfaceType })
                     .Where (c => c.st == Autodesk.Revit.DB.Analysis.EnergyAnalysisSurfaceType.ExteriorWall)
                     .Select (c => new { item = c.item })
                     .ToList ();
-                if (horizontalSurfacesWithCondition.Count > 0) {
+                if (exteriorWalls.Count > 0) {
                     int ixCorners = 0;
                     List<List<SurfaceData>> listLines = new List<List<SurfaceData>>();
 
                     List<SurfaceData> ser = new List<SurfaceData>();
                     // Walls are grouped by the direction of their location curve. Each group
                     // starts from the first wall that fits no existing group.
-                    var vector = LocationUtils.GetLocationCurveCurve(horizontalSurfacesWithCondition[0].item.OriginatingElement).GetVectorOfCurve();
-                    ser.Add(new SurfaceData(vector, horizontalSurfacesWithCondition[0].item));
+                    var vector = LocationUtils.GetLocationCurveCurve(exteriorWalls[0].item.OriginatingElement).GetVectorOfCurve();
+                    ser.Add(new SurfaceData(vector, exteriorWalls[0].item));
                     listLines.Add(ser);
                     ixCorners++;
 
-                    for (int ii = 1; ii < horizontalSurfacesWithCondition.Count; ii++) {
-                        var eaSurface = horizontalSurfacesWithCondition[ii];
+                    for (int ii = 1; ii < exteriorWalls.Count; ii++) {
+                        var eaSurface = exteriorWalls[ii];
                         var vector1 = LocationUtils.GetLocationCurveCurve(eaSurface.item.OriginatingElement).GetVectorOfCurve();
 
                         bool isAdded = false;
@@ -1311,8 +1311,8 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 
                         if (!isAdded) {
                             List<SurfaceData> ser1 = new List<SurfaceData>();
-                            var vector3 = LocationUtils.GetLocationCurveCurve(horizontalSurfacesWithCondition[ii].item.OriginatingElement).GetVectorOfCurve();
-                            ser1.Add(new SurfaceData(vector3, horizontalSurfacesWithCondition[ii].item));
+                            var vector3 = LocationUtils.GetLocationCurveCurve(exteriorWalls[ii].item.OriginatingElement).GetVectorOfCurve();
+                            ser1.Add(new SurfaceData(vector3, exteriorWalls[ii].item));
                             listLines.Add(ser1);
 
                             ixCorners++;
@@ -1333,10 +1333,10 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                         }
                         else
                         {
-                            List<bool> xx = new List<bool>();
+                            List<bool> directionsWithOpenings = new List<bool>();
                             foreach (var line in listLines)
                             {
-                                var invalidSurfaces = line
+                                var wallsByOpenings = line
                                     .Select (item => new { item = item, OpeningsCount = item.Surface.Openings.Count () })
                                     .OrderByDescending (c => c.OpeningsCount)
                                     .Select (
@@ -1347,24 +1347,24 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                                             })
                                     .ToList ();
 
-                                if (invalidSurfaces.Count > 0)
+                                if (wallsByOpenings.Count > 0)
                                 {
-                                    if (invalidSurfaces[0].countOpenings > 0)
+                                    if (wallsByOpenings[0].countOpenings > 0)
                                     {
-                                        xx.Add(true);
+                                        directionsWithOpenings.Add(true);
                                     }
                                 }
                             }
 
-                            if (xx.Count == 0)
+                            if (directionsWithOpenings.Count == 0)
                             {
                                 param.Set(1.0);
                             }
-                            else if (xx.Count == 1)
+                            else if (directionsWithOpenings.Count == 1)
                             {
                                 param.Set(1.1);
                             }
-                            else if (xx.Count > 1)
+                            else if (directionsWithOpenings.Count > 1)
                             {
                                 param.Set(1.2);
                             }
@@ -1569,8 +1569,8 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 
                     var nodeOpening = nodeOpeningType.Nodes.Add (openingEA.name);
                     var cm = new TreeViewNodeCommands (TreeViewNodeCommandType.TreeListViewForm, ref opening);
-                    object object2 = table;
-                    cm.AddCommand (TreeViewNodeCommandType.WriteDataTable, ref object2);
+                    object tableObject = table;
+                    cm.AddCommand (TreeViewNodeCommandType.WriteDataTable, ref tableObject);
                     nodeOpening.Tag = cm;
                 }
             }
@@ -1705,13 +1705,13 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                     CheckValue(ref dt, space.SpatialElement, EnergyParametersConstantsBE.Teta_itwe_ParameterName, false);
                 }
 
-                var xx = pdcs
+                var projectInfoParameters = pdcs
                     .SelectMany (pd => pd.Categories, (pd, pdcatId) => new { pd = pd, pdcatId = pdcatId })
                     .Where (c => c.pdcatId.Id == BuiltInCategory.OST_ProjectInformation)
                     .Select (c => new { name = c.pd.Name, BItem = c.pdcatId.Id })
                     .ToList ();
                 var pi = _document.ProjectInformation;
-                foreach (var c in xx) {
+                foreach (var c in projectInfoParameters) {
                     CheckValue(ref dt, pi, c.name);
                 }
 
@@ -1746,11 +1746,11 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
             FormShowData fs = sender as FormShowData;
             if (fs != null)
             {
-                ToolStripMenuItem deleteItem = new ToolStripMenuItem();
-                deleteItem.Name = "miShowElements";
-                deleteItem.Text = Localization.GetString("menuItemShowElementById");
-                deleteItem.Click += miShowElements_Click;
-                fs.GridContextMenuStrip.Items.Add(deleteItem);
+                ToolStripMenuItem showElementsItem = new ToolStripMenuItem();
+                showElementsItem.Name = "miShowElements";
+                showElementsItem.Text = Localization.GetString("menuItemShowElementById");
+                showElementsItem.Click += miShowElements_Click;
+                fs.GridContextMenuStrip.Items.Add(showElementsItem);
             }
         }
 
@@ -1800,7 +1800,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 
             // An element's own U is used when it is above 0.0001. Otherwise its type's U value is
             // used. Only envelope categories are kept.
-            var ee0 = elements.Values
+            var envelopeElements = elements.Values
                         .Select (element => new { element = element, catId = element.Category == null ? -1 : element.Category.Id.IntegerValue })
                         .Select (c => new { element = c.element, elementType = c.element.GetObjectTypeAsElementType (), catId = c.catId })
                         .Select (c => new { element = c.element, u = c.element.GetParameterValueAsDoubleNotNullable (EnergyParametersConstantsBE.U_ParameterName), elementType = c.elementType, catId = c.catId })
@@ -1810,16 +1810,16 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                         .Select (c => new { element = c.element, u = c.u, uValue = c.uValue, ufinal = c.ufinal, elementType = c.elementType, catId = c.catId })
                         .ToList ();
 
-            foreach (var f0 in ee0)
+            foreach (var envelopeElement in envelopeElements)
             {
-                if (f0.ufinal < 1E-4) {
-                    AddRow(ref dt, f0.element, EnergyParametersConstantsBE.U_Value_ParameterName);
+                if (envelopeElement.ufinal < 1E-4) {
+                    AddRow(ref dt, envelopeElement.element, EnergyParametersConstantsBE.U_Value_ParameterName);
                 }
             }
 
             // Each element type is checked once. Curtain wall types are skipped, and the layer
             // parameters are required only for the Energy algorithm.
-            foreach (var uid in ee0
+            foreach (var uid in envelopeElements
                 .Select (item => new { item = item, name = item.elementType.UniqueId })
                 .Select (c => c.name)
                 .Distinct ())
@@ -1852,14 +1852,14 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                 }
                 catch { }
             }
-            var ee1 = elements.Values
+            var curtainWalls = elements.Values
                         .Select (element => new { element = element, wall = element as Wall })
                         .Select (c => new { element = c.element, wall = c.wall, walKind = c.wall == null ? WallKind.Unknown : c.wall.WallType.Kind })
                         .Where (c => c.walKind == WallKind.Curtain)
                         .Select (c => c.wall)
                         .ToList ();
 
-            foreach (var wall in ee1)
+            foreach (var wall in curtainWalls)
             {
                 CheckValue(ref dt, wall, EnergyParametersConstantsBE.Ff_ParameterName, false);
                 CheckValue(ref dt, wall, EnergyParametersConstantsBE.Fs_ParameterName, false);
@@ -2167,36 +2167,36 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
             try
             {
                 var number = room.Number;
-                var string1 = "";
+                var toRoom = "";
                 var i = 0;
-                var string3 = "";
+                var exposure = "";
                 var s = name.Split('-');
                 dataRow["Orientation"] = s[i];
                 i++;
                 var toRoomN1 = s[i];
-                var string2 = "";
+                var secondNumber = "";
                 i++;
                 var toRoomN2 = s[i];
                 if (toRoomN2 == "E" || toRoomN2 == "I" || toRoomN2 == "U")
                 {
-                    string3 = toRoomN2;
+                    exposure = toRoomN2;
                 }
                 else
                 {
-                    string2 = toRoomN2;
+                    secondNumber = toRoomN2;
                     if (toRoomN1 != number)
                     {
-                        string1 = toRoomN1;
+                        toRoom = toRoomN1;
                     }
-                    else if (string2 != number)
+                    else if (secondNumber != number)
                     {
-                        string1 = string2;
+                        toRoom = secondNumber;
                     }
                     i++;
-                    string3 = s[i];
+                    exposure = s[i];
                 }
-                dataRow["ToRoom"] = string1;
-                dataRow["Exposure"] = string3;
+                dataRow["ToRoom"] = toRoom;
+                dataRow["Exposure"] = exposure;
                 i++;
                 dataRow["Type"] = s[i];
             }
@@ -2293,13 +2293,13 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                     object surface = s1;
                     var table = GetDataTableEnergy ();
 
-                    agaDataBase sd1 = s1;
-                    SetRow (ref dt, ref table, ref sd1);
+                    agaDataBase baseElement = s1;
+                    SetRow (ref dt, ref table, ref baseElement);
 
                     var nodeSurface = nodeOpeningType.Nodes.Add (openingEA.item.EnergyElement.Name);
                     var cm = new TreeViewNodeCommands (TreeViewNodeCommandType.TreeListViewForm, ref surface);
-                    object object2 = table;
-                    cm.AddCommand (TreeViewNodeCommandType.WriteDataTable, ref object2);
+                    object tableObject = table;
+                    cm.AddCommand (TreeViewNodeCommandType.WriteDataTable, ref tableObject);
                     nodeSurface.Tag = cm;
                 }
             }
