@@ -707,9 +707,9 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                     Hde = 0.525 * Dkc * (_Apd / spaceArea_m2) * _k_d1 * _k_d2 * (1 + 0.2 * H);
                 }
 
-                Parameter hin_parameter = ParameterUtils.GetParameter(se, EnergyParametersConstantsBE.Hde_ParameterName);
-                if (hin_parameter != null)
-                    hin_parameter.Set(Hde);
+                Parameter hde_parameter = ParameterUtils.GetParameter(se, EnergyParametersConstantsBE.Hde_ParameterName);
+                if (hde_parameter != null)
+                    hde_parameter.Set(Hde);
 
                 Pde = CalculateAndSetExternalP(se, Hde, EnergyParametersConstantsBE.Pde_ParameterName);
                 return Hde;
@@ -731,9 +731,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
             Parameter p = ParameterUtils.GetParameter(se, parameterName);
             if (p != null)
             {
-                // Both branches of the condition select watts, so the value is always converted
-                // from watts to internal units.
-                double value_ft = MyUnit.CovertToAPI(value, DisplayUnitType.DUT_METERS == DisplayUnitType.DUT_METERS ? DisplayUnitType.DUT_WATTS : DisplayUnitType.DUT_WATTS);
+                double value_ft = MyUnit.CovertToAPI(value, DisplayUnitType.DUT_WATTS);
                 p.Set(value_ft);
             }
         }

@@ -397,8 +397,8 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                 case TetaCalculationMethodEnum.HVACTemperature:
                     // The HVAC temperature parameter is read in the API's internal unit and
                     // converted to Celsius. A numeric parameter is taken as Celsius as it stands.
-                    double tetaFahrenheit = ParameterUtils.GetParameterValueAsDoubleNotNullable(element, EnergyParametersConstantsBE.Teta_it_ParameterName);
-                    tetaCelcius = MyUnit.CovertFromAPI(DisplayUnitType.DUT_CELSIUS, tetaFahrenheit);
+                    double tetaInternal = ParameterUtils.GetParameterValueAsDoubleNotNullable(element, EnergyParametersConstantsBE.Teta_it_ParameterName);
+                    tetaCelcius = MyUnit.CovertFromAPI(DisplayUnitType.DUT_CELSIUS, tetaInternal);
                     break;
                 case TetaCalculationMethodEnum.Numeric:
                     tetaCelcius = ParameterUtils.GetParameterValueAsDoubleNotNullable(element, EnergyParametersConstantsBE.InternalTemperatureNumeric_ParameterName);
@@ -418,8 +418,8 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
             switch (_tetaCalculationMethod)
             {
                 case TetaCalculationMethodEnum.HVACTemperature:
-                    double tetaFahrenheit = ParameterUtils.GetParameterValueAsDoubleNotNullable(element, parameterName);
-                    tetaCelcius = MyUnit.CovertFromAPI(DisplayUnitType.DUT_CELSIUS, tetaFahrenheit);
+                    double tetaInternal = ParameterUtils.GetParameterValueAsDoubleNotNullable(element, parameterName);
+                    tetaCelcius = MyUnit.CovertFromAPI(DisplayUnitType.DUT_CELSIUS, tetaInternal);
                     break;
                 case TetaCalculationMethodEnum.Numeric:
                     tetaCelcius = ParameterUtils.GetParameterValueAsDoubleNotNullable(element, parameterName);

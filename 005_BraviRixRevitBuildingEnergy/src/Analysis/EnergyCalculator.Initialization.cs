@@ -144,15 +144,15 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                     // weekend days using a 30.5-day month and four weeks per month. Example: 183
                     // season days and 5 usage days per week give 183/30.5 = 6, weekend = (7-5)*4*6
                     // = 48, usage days = 183-48 = 135.
-                    double versenydaysPerWeek = this._DaysPerMonth / 30.5;
-                    double weekendHours = (7.0 - this._UsageDaysPerWeek) * 4.0 * versenydaysPerWeek;
-                    double EmployeeWorkdayHours = this._DaysPerMonth - weekendHours;
+                    double seasonMonths = this._DaysPerMonth / 30.5;
+                    double weekendDays = (7.0 - this._UsageDaysPerWeek) * 4.0 * seasonMonths;
+                    double usageDays = this._DaysPerMonth - weekendDays;
 
                     // The season's usage days overwrite the annual usage days read from the
                     // project, so later code sees the season figure, not the yearly one.
-                    this._AnnualUsageDays = EmployeeWorkdayHours;
+                    this._AnnualUsageDays = usageDays;
                     this._UsageDaysPerMonth = this._AnnualUsageDays;
-                    this._WeekendDaysPerMonth = weekendHours;
+                    this._WeekendDaysPerMonth = weekendDays;
                 }
                 else
                 {
@@ -188,14 +188,14 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                         Double _tetaITM = projectInfo.GetParameterValueAsDoubleNotNullable(EnergyParametersConstantsBE.TetaITM_ParameterName);
                         this._tetaIMCelcius = MyUnit.CovertFromAPI(DisplayUnitType.DUT_CELSIUS, _tetaITM);
 
-                        Double Delta_Teta_ihwd_Celcius1 = projectInfo.GetParameterValueAsDoubleNotNullable(EnergyParametersConstantsBE.Delta_Teta_ihwd_ParameterName);
-                        this._Delta_Teta_ihwd_Celcius = MyUnit.CovertFromAPI(DisplayUnitType.DUT_CELSIUS, Delta_Teta_ihwd_Celcius1);
+                        Double deltaTeta = projectInfo.GetParameterValueAsDoubleNotNullable(EnergyParametersConstantsBE.Delta_Teta_ihwd_ParameterName);
+                        this._Delta_Teta_ihwd_Celcius = MyUnit.CovertFromAPI(DisplayUnitType.DUT_CELSIUS, deltaTeta);
 
-                        Delta_Teta_ihwd_Celcius1 = projectInfo.GetParameterValueAsDoubleNotNullable(EnergyParametersConstantsBE.Delta_Teta_ic_ParameterName);
-                        this._Delta_Teta_ic_Celcius = MyUnit.CovertFromAPI(DisplayUnitType.DUT_CELSIUS, Delta_Teta_ihwd_Celcius1);
+                        deltaTeta = projectInfo.GetParameterValueAsDoubleNotNullable(EnergyParametersConstantsBE.Delta_Teta_ic_ParameterName);
+                        this._Delta_Teta_ic_Celcius = MyUnit.CovertFromAPI(DisplayUnitType.DUT_CELSIUS, deltaTeta);
 
-                        Delta_Teta_ihwd_Celcius1 = projectInfo.GetParameterValueAsDoubleNotNullable(EnergyParametersConstantsBE.Delta_Teta_ihwe_ParameterName);
-                        this._Delta_Teta_ihwe_Celcius = MyUnit.CovertFromAPI(DisplayUnitType.DUT_CELSIUS, Delta_Teta_ihwd_Celcius1);
+                        deltaTeta = projectInfo.GetParameterValueAsDoubleNotNullable(EnergyParametersConstantsBE.Delta_Teta_ihwe_ParameterName);
+                        this._Delta_Teta_ihwe_Celcius = MyUnit.CovertFromAPI(DisplayUnitType.DUT_CELSIUS, deltaTeta);
 
                         break;
 
@@ -311,7 +311,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 
             // The weekend input temperature is read from the Teta_itwe parameter, while krhTeta
             // serves as the weekday base.
-            double teta_it_wdCelcius = GetTetaCelcius(spatialElement, EnergyParametersConstantsBE.Teta_itwe_ParameterName);
+            double teta_it_weCelcius = GetTetaCelcius(spatialElement, EnergyParametersConstantsBE.Teta_itwe_ParameterName);
 
             #region Teta_it
             switch (this._calculationStandard)
@@ -324,8 +324,8 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                     // heating, 20 °C, 4 K setback, and the same on weekends: (5*10*20 + 5*14*16 +
                     // 2*10*20 + 2*14*16)/168 ≈ 17.67 °C.
                     double hőfok = (this._UsageDaysPerWeek * this._DailyHeatingHours * krhTeta + this._UsageDaysPerWeek * (24.0 - this._DailyHeatingHours) * (krhTeta - (this._Delta_Teta_ihwd_Celcius)) +
-                        (7.0 - this._UsageDaysPerWeek) * this._DailyHeatingHoursWeekend * teta_it_wdCelcius +
-                        (7.0 - this._UsageDaysPerWeek) * (24.0 - this._DailyHeatingHoursWeekend) * (teta_it_wdCelcius - (this._Delta_Teta_ihwe_Celcius))) /
+                        (7.0 - this._UsageDaysPerWeek) * this._DailyHeatingHoursWeekend * teta_it_weCelcius +
+                        (7.0 - this._UsageDaysPerWeek) * (24.0 - this._DailyHeatingHoursWeekend) * (teta_it_weCelcius - (this._Delta_Teta_ihwe_Celcius))) /
                         168.0;
 
                     //8.2.1
@@ -340,7 +340,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                 case "DIN":
                     // These are the unheated hours of a weekday. They feed both the DIN reduction
                     // factor and the setback cap below.
-                    double hoursInDayXX_WE = (24.0 - this._DailyHeatingHours);
+                    double unheatedHoursWD = (24.0 - this._DailyHeatingHours);
 
                     double K1 = 0;
                     double C1 = 0;
@@ -353,12 +353,12 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                         // (exp(-tau/250) and the linear term), so heavy spaces cool less during
                         // setback. Setback mode uses half the weekday coefficient of shut-off
                         // mode.
-                        K1 = 0.13 * hoursInDayXX_WE / 24.0 * Math.Exp(-tau1 / 250);
+                        K1 = 0.13 * unheatedHoursWD / 24.0 * Math.Exp(-tau1 / 250);
                         C1 = 0.2 * (1 - 0.4 * tau1 / 250);
                     }
                     else
                     {
-                        K1 = 0.26 * hoursInDayXX_WE / 24.0 * Math.Exp(-tau1 / 250);
+                        K1 = 0.26 * unheatedHoursWD / 24.0 * Math.Exp(-tau1 / 250);
                         C1 = 0.3 * (1 - 0.2 * tau1 / 250);
                     }
                     double teta_itw_WDNormal1 = krhTeta - K1 * (krhTeta - this._tetaEMCelcius);
@@ -366,7 +366,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                     // The capped variant scales the weekday setback by the share of unheated
                     // hours. Example: 14 unheated hours and 4 K setback from 20 °C give 20 -
                     // 4*14/24 ≈ 17.67 °C.
-                    double teta_itw_WDMax = krhTeta - this._Delta_Teta_ihwd_Celcius * hoursInDayXX_WE / 24;
+                    double teta_itw_WDMax = krhTeta - this._Delta_Teta_ihwd_Celcius * unheatedHoursWD / 24;
 
                     //8.3. Munkanapokon időjárástól függő redukált (szakaszos üzemű) hőfok
 
@@ -377,12 +377,12 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 
                     //8.4. Hétvégén időjárástól függő redukált (szakaszos üzemű) hőfok
 
-                    double teta_itw_WENormal1 = teta_it_wdCelcius - C1 * (teta_it_wdCelcius - this._tetaEMCelcius);
+                    double teta_itw_WENormal1 = teta_it_weCelcius - C1 * (teta_it_weCelcius - this._tetaEMCelcius);
 
                     // The weekend cap applies the full weekend setback with no hour scaling. The
                     // larger of the two values is kept, so the reduced temperature never drops
                     // below this cap.
-                    double teta_itw_WEMax1 = teta_it_wdCelcius - this._Delta_Teta_ihwe_Celcius;
+                    double teta_itw_WEMax1 = teta_it_weCelcius - this._Delta_Teta_ihwe_Celcius;
 
                     if (teta_itw_WENormal1 > teta_itw_WEMax1)
                         θit_WE = teta_itw_WENormal1;

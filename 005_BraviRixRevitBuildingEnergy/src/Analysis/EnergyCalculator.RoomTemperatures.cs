@@ -32,16 +32,16 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                 Progress.ProgressInit(qSpaces.Count() * cycleCount);
                 // The starting temperature is 0 °C converted to internal units, used for every
                 // space unless initialValueFromField is given.
-                double initalTepa = UnitUtilities.MyUnit.CovertToAPI(0, DisplayUnitType.DUT_CELSIUS);
+                double initialTeta = UnitUtilities.MyUnit.CovertToAPI(0, DisplayUnitType.DUT_CELSIUS);
                 foreach (var qSpace in qSpaces)
                 {
                     if (!string.IsNullOrEmpty(initialValueFromField))
                     {
                         // With a source field, each space starts from its own value in that field
                         // instead of 0 °C.
-                        initalTepa = ParameterUtils.GetParameterValueAsDoubleNotNullable(qSpace.space.SpatialElement, initialValueFromField);
+                        initialTeta = ParameterUtils.GetParameterValueAsDoubleNotNullable(qSpace.space.SpatialElement, initialValueFromField);
                     }
-                    ParameterUtils.SetParameterValue(qSpace.space.SpatialElement, tetaParameterName, initalTepa);
+                    ParameterUtils.SetParameterValue(qSpace.space.SpatialElement, tetaParameterName, initialTeta);
                     if (UseFiGain4Unheated)
                     {
                         var item1 = qSpace.space;

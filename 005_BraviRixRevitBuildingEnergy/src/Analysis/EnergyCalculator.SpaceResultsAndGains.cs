@@ -274,12 +274,12 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                 }
             }
 
-            bool toilet = ParameterUtils.GetParameterValueAsBooleanNotNullable(element,
+            bool first = ParameterUtils.GetParameterValueAsBooleanNotNullable(element,
                 EnergyParametersConstantsBE.WarmSpace1_ParameterName);
-            bool kitchen = ParameterUtils.GetParameterValueAsBooleanNotNullable(element,
+            bool second = ParameterUtils.GetParameterValueAsBooleanNotNullable(element,
                 EnergyParametersConstantsBE.WarmSpace2_ParameterName);
 
-            if (toilet || kitchen)
+            if (first || second)
             {
                 result = true;
             }
@@ -304,12 +304,12 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                 }
             }
 
-            bool toilet = ParameterUtils.GetParameterValueAsBooleanNotNullable(element,
+            bool first = ParameterUtils.GetParameterValueAsBooleanNotNullable(element,
                 EnergyParametersConstantsBE.HeatedSpace1_ParameterName);
-            bool kitchen = ParameterUtils.GetParameterValueAsBooleanNotNullable(element,
+            bool second = ParameterUtils.GetParameterValueAsBooleanNotNullable(element,
                 EnergyParametersConstantsBE.HeatedSpace2_ParameterName);
 
-            if (toilet || kitchen)
+            if (first || second)
             {
                 result = true;
             }
@@ -334,12 +334,12 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                 }
             }
 
-            bool toilet = ParameterUtils.GetParameterValueAsBooleanNotNullable(element,
+            bool first = ParameterUtils.GetParameterValueAsBooleanNotNullable(element,
                 EnergyParametersConstantsBE.MechanicalVentilation1_ParameterName);
-            bool kitchen = ParameterUtils.GetParameterValueAsBooleanNotNullable(element,
+            bool second = ParameterUtils.GetParameterValueAsBooleanNotNullable(element,
                 EnergyParametersConstantsBE.MechanicalVentilation2_ParameterName);
 
-            if (toilet || kitchen)
+            if (first || second)
             {
                 result = true;
             }
@@ -364,12 +364,12 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                 }
             }
 
-            bool toilet = ParameterUtils.GetParameterValueAsBooleanNotNullable(element,
+            bool first = ParameterUtils.GetParameterValueAsBooleanNotNullable(element,
                 EnergyParametersConstantsBE.SupplyAirHeated1_ParameterName);
-            bool kitchen = ParameterUtils.GetParameterValueAsBooleanNotNullable(element,
+            bool second = ParameterUtils.GetParameterValueAsBooleanNotNullable(element,
                 EnergyParametersConstantsBE.SupplyAirHeated2_ParameterName);
 
-            if (toilet || kitchen)
+            if (first || second)
             {
                 result = true;
             }
@@ -395,18 +395,18 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 
             // The first non-empty fallback is returned, and the first one takes priority over the
             // second. When neither is set the result is null, not an empty string.
-            string toilet = ParameterUtils.GetParameterValueString(element,
+            string first = ParameterUtils.GetParameterValueString(element,
                 EnergyParametersConstantsBE.SpaceType1_ParamName);
-            if (!string.IsNullOrEmpty(toilet))
+            if (!string.IsNullOrEmpty(first))
             {
-                return toilet;
+                return first;
             }
 
-            string kitchen = ParameterUtils.GetParameterValueString(element,
+            string second = ParameterUtils.GetParameterValueString(element,
                 EnergyParametersConstantsBE.SpaceType2_ParamName);
-            if (!string.IsNullOrEmpty(kitchen))
+            if (!string.IsNullOrEmpty(second))
             {
-                return kitchen;
+                return second;
             }
             return result;
         }
@@ -595,8 +595,8 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                 // Monthly energy from a constant heat flow: Fi_sol in W times days times 24 h
                 // gives Wh, and the 10^-3 factor turns it into kWh. Example: 100 W over 22 usage
                 // days gives 100 * 22 * 24 / 1000 = 52.8.
-                double Qso_wd = Fi_sol * (double)_UsageDaysPerMonth * 24 * Math.Pow(10, (-3));
-                double Qso_we = Fi_sol * (double)_WeekendDaysPerMonth * 24 * Math.Pow(10, (-3));
+                double Qso_wd = Fi_sol * _UsageDaysPerMonth * 24 * Math.Pow(10, (-3));
+                double Qso_we = Fi_sol * _WeekendDaysPerMonth * 24 * Math.Pow(10, (-3));
                 // The monthly total is the workday share plus the weekend share, so it depends on
                 // both day counts being set for the month.
                 double Qso = Qso_wd + Qso_we;

@@ -358,11 +358,11 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
       var dt = Get_dt(eS);
       var dw = Get_dw(eS);
       var height = eS.Height;
-      var h_feet = MyUnit.CovertFromAPI(DisplayUnitType.DUT_METERS, height);
+      var h_meters = MyUnit.CovertFromAPI(DisplayUnitType.DUT_METERS, height);
       // U = 2·λg/(π·h) · (1 + 0.5·dt/(dt + h)) · ln(h/dw + 1), with h and the result in meters.
       // Example: λg = 2, h = 2, dt = 1, dw = 1 gives 0.637 · 1.167 · ln 3 ≈ 0.82. A zero dw or a
       // zero h gives infinity or NaN, and no exception is raised to stop it.
-      var U = ((2.0 * _liamdaGR / (Math.PI * h_feet)) * (1.0 + 0.5 * (dt / (dt + h_feet))) * Math.Log((h_feet / dw + 1)));
+      var U = ((2.0 * _liamdaGR / (Math.PI * h_meters)) * (1.0 + 0.5 * (dt / (dt + h_meters))) * Math.Log((h_meters / dw + 1)));
       baseElement.U = U;
       baseElement.dt = dt;
       baseElement.dw = dw;
@@ -375,10 +375,10 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
       baseElement.P = P;
 
       //Gubitak topline zbog prodiranja vode preko oborinskog oticanja  
-      var Hge = 0.37 * P * _liamdaGR * (2.0 * (1.0 - Math.Exp(-1.0 * (h_feet / _delta))) * Math.Log(_delta / dw + 1.0));
+      var Hge = 0.37 * P * _liamdaGR * (2.0 * (1.0 - Math.Exp(-1.0 * (h_meters / _delta))) * Math.Log(_delta / dw + 1.0));
       baseElement.Hge = Hge;
       //Gubitak topline zbog prozračivanjagrunta koji okružuje strukturu
-      var Hgi = h_feet * P * (_liamdaGR / dw) * Math.Sqrt(2.0 / (Math.Pow((1.0 + _delta / dw), 2.0) + 1.0));
+      var Hgi = h_meters * P * (_liamdaGR / dw) * Math.Sqrt(2.0 / (Math.Pow((1.0 + _delta / dw), 2.0) + 1.0));
       baseElement.Hgi = Hgi;
       //Gubitak topline uslijed provođenja topline u tlu
       var teta_i_Celcius = GetTetaCelcius(eS.EnergySpace.SpatialElement);
@@ -400,11 +400,11 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
       var def = eS.OriginatingElement.GetParameterValueAsDoubleNotNullable(BuiltInParameter.ROOM_LOWER_OFFSET);
       // Ground elevation minus (level elevation + room lower offset), in internal units.
       var d = groundElevation - (elevation + def);
-      var zprim_feet = MyUnit.CovertFromAPI(DisplayUnitType.DUT_METERS, d);
+      var zprim_meters = MyUnit.CovertFromAPI(DisplayUnitType.DUT_METERS, d);
       // z' is the depth of the room's lower face below the ground elevation parameter, in meters.
       // A room above ground gives a negative z', which can make the log argument or the
       // denominator zero or negative.
-      var U = ((2.0 * _liamdaGR / (Math.PI * Bprim + dt + 0.5 * zprim_feet)) * Math.Log((Math.PI * Bprim) / (dt + 0.5 * zprim_feet) + 1));
+      var U = ((2.0 * _liamdaGR / (Math.PI * Bprim + dt + 0.5 * zprim_meters)) * Math.Log((Math.PI * Bprim) / (dt + 0.5 * zprim_meters) + 1));
       baseElement.U = U;
       baseElement.dt = dt;
       var area = eS.AreaNetto;
@@ -415,7 +415,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
       baseElement.P = P;
 
       //Gubitak topline zbog prodiranja vode preko oborinskog oticanja  
-      var Hge = 0.37 * P * _liamdaGR * (Math.Exp(-1.0 * (zprim_feet / _delta)) * Math.Log(_delta / dt + 1.0));
+      var Hge = 0.37 * P * _liamdaGR * (Math.Exp(-1.0 * (zprim_meters / _delta)) * Math.Log(_delta / dt + 1.0));
       baseElement.Hge = Hge;
       //Gubitak topline zbog prozračivanjagrunta koji okružuje strukturu
       var Hgi = A * (_liamdaGR / dt) * Math.Sqrt(2.0 / (Math.Pow((1.0 + _delta / dt), 2.0) + 1.0));

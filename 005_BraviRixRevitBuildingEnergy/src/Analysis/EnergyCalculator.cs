@@ -460,11 +460,11 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 		{
 			agaEnergyAnalysisSurface sur = baseElement as agaEnergyAnalysisSurface;
 			List<string> warn = new List<string>();
-			var h2 = GetHgFloorAlgorithm(sur);
+			var algorithm = GetHgFloorAlgorithm(sur);
 
 			// Undefined (a failure to read the insulation data) matches no case, so Hg stays
 			// unchanged.
-			switch (h2)
+			switch (algorithm)
 			{
 				case GroundCalculationAlgorithmEnum.OnGround:
 					CalculateHgFloorWithoutWallsOnGround(ref baseElement);
@@ -472,7 +472,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 				case GroundCalculationAlgorithmEnum.OnGroundHorizontal:
 				case GroundCalculationAlgorithmEnum.OnGroundVertical:
 				case GroundCalculationAlgorithmEnum.OnGroundBoth:
-					CalculateHgFloorWithoutWallsOnGroundHorizontal(ref baseElement, h2);
+					CalculateHgFloorWithoutWallsOnGroundHorizontal(ref baseElement, algorithm);
 					break;
 
 			}
@@ -490,19 +490,17 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 				double d_v = Get_d_v(sur.OriginatingElement);
 				double liamda_v = GetLiamda_v(sur.OriginatingElement);
 
-				// Despite the names, bDv means all three horizontal edge-insulation values are
-				// non-zero and bDh means all three vertical ones are; a zero in any of the three
-				// turns that option off.
-				bool bDv = Math.Abs(dh) > 1E-6 && Math.Abs(d_h) > 1E-6 && Math.Abs(liamda_h) > 1E-6;
-				bool bDh = Math.Abs(dv) > 1E-6 && Math.Abs(d_v) > 1E-6 && Math.Abs(liamda_v) > 1E-6;
+				// Each edge insulation counts only when all three of its values are non-zero.
+				bool hasHorizontalInsulation = Math.Abs(dh) > 1E-6 && Math.Abs(d_h) > 1E-6 && Math.Abs(liamda_h) > 1E-6;
+				bool hasVerticalInsulation = Math.Abs(dv) > 1E-6 && Math.Abs(d_v) > 1E-6 && Math.Abs(liamda_v) > 1E-6;
 
-				if (bDv && bDh)
+				if (hasHorizontalInsulation && hasVerticalInsulation)
 					return GroundCalculationAlgorithmEnum.OnGroundBoth;
 
-				if (bDv)
+				if (hasHorizontalInsulation)
 					return GroundCalculationAlgorithmEnum.OnGroundHorizontal;
 
-				if (bDh)
+				if (hasVerticalInsulation)
 					return GroundCalculationAlgorithmEnum.OnGroundVertical;
 
 				return GroundCalculationAlgorithmEnum.OnGround;
@@ -566,7 +564,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 			double Bprim = GetBprim(sur, false);
 			double dt = Get_dt(sur, false);
 
-			GroundCalculationAlgorithmEnum h2 = algor;
+			GroundCalculationAlgorithmEnum algorithm = algor;
 
 			double U = GetUo(Bprim, dt);
 
@@ -595,21 +593,21 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 					double UVert = U + 2 * deltaPSI_vertical / Bprim;
 
 					// When both insulations are present, the one with the lower corrected U is
-					// used, and h2 is set to it so that Hge uses the matching formula below. On a
+					// used, and algorithm is set to it so that Hge uses the matching formula below. On a
 					// tie, horizontal is chosen.
 					if (UHor <= UVert)
 					{
 						deltaPSI = deltaPSI_horizontal;
 						D = D_horizontal;
 						dPrim = dPrim_horizontal;
-						h2 = GroundCalculationAlgorithmEnum.OnGroundHorizontal;
+						algorithm = GroundCalculationAlgorithmEnum.OnGroundHorizontal;
 					}
 					else
 					{
 						deltaPSI = deltaPSI_vertical;
 						D = D_vertical;
 						dPrim = dPrim_vertical;
-						h2 = GroundCalculationAlgorithmEnum.OnGroundVertical;
+						algorithm = GroundCalculationAlgorithmEnum.OnGroundVertical;
 					}
 
 					break;
@@ -626,8 +624,8 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
 
 			baseElement.Hg = A * _U + p * deltaPSI;
 			baseElement.P = p;
-			// If h2 matches neither case, Hge keeps the value it already had.
-			switch (h2)
+			// If algorithm matches neither case, Hge keeps the value it already had.
+			switch (algorithm)
 			{
 				case GroundCalculationAlgorithmEnum.OnGroundHorizontal:
 					// The horizontal formula uses Exp(-D/delta), while the vertical one uses
