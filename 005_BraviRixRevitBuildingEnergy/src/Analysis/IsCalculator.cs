@@ -45,8 +45,8 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
         /// <summary>
         /// Built-in category ids for windows and doors, compared against Category.Id.IntegerValue.
         /// </summary>
-        private int _intCategoryWindows = -2000014;
-        private int _intCategoryDoors = -2000023;
+        private int _intCategoryWindows = (int)BuiltInCategory.OST_Windows;
+        private int _intCategoryDoors = (int)BuiltInCategory.OST_Doors;
         private DataReaderData _dataReaderData;
 
         public IsCalculator()
