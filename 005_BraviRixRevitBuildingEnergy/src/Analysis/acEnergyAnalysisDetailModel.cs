@@ -2090,71 +2090,71 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
         /// </summary>
         private void SetRow(ref DataTable dtSurfaceType, ref DataTable dtSurface, ref agaDataBase surfaceEA)
         {
-            var row = dtSurfaceType.NewRow();
-            var row1 = dtSurface.NewRow();
+            var rowSurfaceType = dtSurfaceType.NewRow();
+            var rowSurface = dtSurface.NewRow();
 
-            SetValue(ref row, ref row1, "Description", surfaceEA.Description);
+            SetValue(ref rowSurfaceType, ref rowSurface, "Description", surfaceEA.Description);
             double height = MyUnit.CovertFromAPI(_document, UnitType.UT_Length, surfaceEA.Height, 3);
-            SetValue(ref row, ref row1, "Height", height);
+            SetValue(ref rowSurfaceType, ref rowSurface, "Height", height);
 
             double width = MyUnit.CovertFromAPI(_document, UnitType.UT_Length, surfaceEA.Width, 3);
-            row["Width"] = width;
-            row1["Width"] = width;
+            rowSurfaceType["Width"] = width;
+            rowSurface["Width"] = width;
             double area = MyUnit.CovertFromAPI(_document, UnitType.UT_Area, surfaceEA.AreaBrutto, 3);
-            row["AreaBrutto"] = area;
-            row1["AreaBrutto"] = area;
+            rowSurfaceType["AreaBrutto"] = area;
+            rowSurface["AreaBrutto"] = area;
 
             double areaNetto = MyUnit.CovertFromAPI(_document, UnitType.UT_Area, surfaceEA.AreaNetto, 3);
-            row["AreaNetto"] = areaNetto;
-            row1["AreaNetto"] = areaNetto;
-            row["Exposure"] = surfaceEA.Exposure;
-            row1["Exposure"] = surfaceEA.Exposure;
-            row["Orientation"] = surfaceEA.Orientation;
-            row1["Orientation"] = surfaceEA.Orientation;
-            SetValue(ref row, ref row1, EnergyParametersConstantsBE.Qel_ParameterName, Math.Round(surfaceEA.Qel, 3));
-            SetValue(ref row, ref row1, EnergyParametersConstantsBE.Qpsi_ParameterName, Math.Round(surfaceEA.Qpsi, 3));
-            SetValue(ref row, ref row1, EnergyParametersConstantsBE.Qg_ParameterName, Math.Round(surfaceEA.Qg, 3));
-            SetValue(ref row, ref row1, EnergyParametersConstantsBE.Cm_ParameterName, Math.Round(surfaceEA.Cm, 3));
-            SetValue(ref row, ref row1, EnergyParametersConstantsBE.k_ParameterName, Math.Round(surfaceEA.k, 3));
-            SetValue(ref row, ref row1, EnergyParametersConstantsBE.Qso_ParameterName, Math.Round(surfaceEA.Qso, 3));
-            SetValue(ref row, ref row1, EnergyParametersConstantsBE.Is_ParameterName, Math.Round(surfaceEA.Is, 3));
+            rowSurfaceType["AreaNetto"] = areaNetto;
+            rowSurface["AreaNetto"] = areaNetto;
+            rowSurfaceType["Exposure"] = surfaceEA.Exposure;
+            rowSurface["Exposure"] = surfaceEA.Exposure;
+            rowSurfaceType["Orientation"] = surfaceEA.Orientation;
+            rowSurface["Orientation"] = surfaceEA.Orientation;
+            SetValue(ref rowSurfaceType, ref rowSurface, EnergyParametersConstantsBE.Qel_ParameterName, Math.Round(surfaceEA.Qel, 3));
+            SetValue(ref rowSurfaceType, ref rowSurface, EnergyParametersConstantsBE.Qpsi_ParameterName, Math.Round(surfaceEA.Qpsi, 3));
+            SetValue(ref rowSurfaceType, ref rowSurface, EnergyParametersConstantsBE.Qg_ParameterName, Math.Round(surfaceEA.Qg, 3));
+            SetValue(ref rowSurfaceType, ref rowSurface, EnergyParametersConstantsBE.Cm_ParameterName, Math.Round(surfaceEA.Cm, 3));
+            SetValue(ref rowSurfaceType, ref rowSurface, EnergyParametersConstantsBE.k_ParameterName, Math.Round(surfaceEA.k, 3));
+            SetValue(ref rowSurfaceType, ref rowSurface, EnergyParametersConstantsBE.Qso_ParameterName, Math.Round(surfaceEA.Qso, 3));
+            SetValue(ref rowSurfaceType, ref rowSurface, EnergyParametersConstantsBE.Is_ParameterName, Math.Round(surfaceEA.Is, 3));
 
-            row[EnergyParametersConstantsBE.Hel_ParameterName] = Math.Round(surfaceEA.Hel, 3);
-            row1[EnergyParametersConstantsBE.Hel_ParameterName] = Math.Round(surfaceEA.Hel, 3);
-            row[EnergyParametersConstantsBE.Hg_ParameterName] = Math.Round(surfaceEA.Hg, 3);
-            row1[EnergyParametersConstantsBE.Hg_ParameterName] = Math.Round(surfaceEA.Hg, 3);
-            row[EnergyParametersConstantsBE.Hge_ParameterName] = Math.Round(surfaceEA.Hge, 3);
-            row1[EnergyParametersConstantsBE.Hge_ParameterName] = Math.Round(surfaceEA.Hge, 3);
-            row[EnergyParametersConstantsBE.Hgi_ParameterName] = Math.Round(surfaceEA.Hgi, 3);
-            row1[EnergyParametersConstantsBE.Hgi_ParameterName] = Math.Round(surfaceEA.Hgi, 3);
-            row[EnergyParametersConstantsBE.Hpsi_ParameterName] = Math.Round(surfaceEA.Hpsi, 3);
-            row1[EnergyParametersConstantsBE.Hpsi_ParameterName] = Math.Round(surfaceEA.Hpsi, 3);
-            row[EnergyParametersConstantsBE.Pel_ParameterName] = Math.Round(surfaceEA.Pel, 3);
-            row1[EnergyParametersConstantsBE.Pel_ParameterName] = Math.Round(surfaceEA.Pel, 3);
-            row[EnergyParametersConstantsBE.Pg_ParameterName] = Math.Round(surfaceEA.Pg, 3);
-            row1[EnergyParametersConstantsBE.Pg_ParameterName] = Math.Round(surfaceEA.Pg, 3);
-            row[EnergyParametersConstantsBE.Ppsi_ParameterName] = Math.Round(surfaceEA.Ppsi, 3);
-            row1[EnergyParametersConstantsBE.Ppsi_ParameterName] = Math.Round(surfaceEA.Ppsi, 3);
-            row[EnergyParametersConstantsBE.U_ParameterName] = Math.Round(surfaceEA.U, 3);
-            row1[EnergyParametersConstantsBE.U_ParameterName] = Math.Round(surfaceEA.U, 3);
-            row[EnergyParametersConstantsBE.dw_ParameterName] = Math.Round(surfaceEA.dw, 3);
-            row1[EnergyParametersConstantsBE.dw_ParameterName] = Math.Round(surfaceEA.dw, 3);
-            row[EnergyParametersConstantsBE.dt_ParameterName] = Math.Round(surfaceEA.dt, 3);
-            row1[EnergyParametersConstantsBE.dt_ParameterName] = Math.Round(surfaceEA.dt, 3);
-            row[EnergyParametersConstantsBE.ka_ParameterName] = Math.Round(surfaceEA.ka, 3);
-            row1[EnergyParametersConstantsBE.ka_ParameterName] = Math.Round(surfaceEA.ka, 3);
-            row[EnergyParametersConstantsBE.P_ParameterName] = Math.Round(surfaceEA.P, 3);
-            row1[EnergyParametersConstantsBE.P_ParameterName] = Math.Round(surfaceEA.P, 3);
+            rowSurfaceType[EnergyParametersConstantsBE.Hel_ParameterName] = Math.Round(surfaceEA.Hel, 3);
+            rowSurface[EnergyParametersConstantsBE.Hel_ParameterName] = Math.Round(surfaceEA.Hel, 3);
+            rowSurfaceType[EnergyParametersConstantsBE.Hg_ParameterName] = Math.Round(surfaceEA.Hg, 3);
+            rowSurface[EnergyParametersConstantsBE.Hg_ParameterName] = Math.Round(surfaceEA.Hg, 3);
+            rowSurfaceType[EnergyParametersConstantsBE.Hge_ParameterName] = Math.Round(surfaceEA.Hge, 3);
+            rowSurface[EnergyParametersConstantsBE.Hge_ParameterName] = Math.Round(surfaceEA.Hge, 3);
+            rowSurfaceType[EnergyParametersConstantsBE.Hgi_ParameterName] = Math.Round(surfaceEA.Hgi, 3);
+            rowSurface[EnergyParametersConstantsBE.Hgi_ParameterName] = Math.Round(surfaceEA.Hgi, 3);
+            rowSurfaceType[EnergyParametersConstantsBE.Hpsi_ParameterName] = Math.Round(surfaceEA.Hpsi, 3);
+            rowSurface[EnergyParametersConstantsBE.Hpsi_ParameterName] = Math.Round(surfaceEA.Hpsi, 3);
+            rowSurfaceType[EnergyParametersConstantsBE.Pel_ParameterName] = Math.Round(surfaceEA.Pel, 3);
+            rowSurface[EnergyParametersConstantsBE.Pel_ParameterName] = Math.Round(surfaceEA.Pel, 3);
+            rowSurfaceType[EnergyParametersConstantsBE.Pg_ParameterName] = Math.Round(surfaceEA.Pg, 3);
+            rowSurface[EnergyParametersConstantsBE.Pg_ParameterName] = Math.Round(surfaceEA.Pg, 3);
+            rowSurfaceType[EnergyParametersConstantsBE.Ppsi_ParameterName] = Math.Round(surfaceEA.Ppsi, 3);
+            rowSurface[EnergyParametersConstantsBE.Ppsi_ParameterName] = Math.Round(surfaceEA.Ppsi, 3);
+            rowSurfaceType[EnergyParametersConstantsBE.U_ParameterName] = Math.Round(surfaceEA.U, 3);
+            rowSurface[EnergyParametersConstantsBE.U_ParameterName] = Math.Round(surfaceEA.U, 3);
+            rowSurfaceType[EnergyParametersConstantsBE.dw_ParameterName] = Math.Round(surfaceEA.dw, 3);
+            rowSurface[EnergyParametersConstantsBE.dw_ParameterName] = Math.Round(surfaceEA.dw, 3);
+            rowSurfaceType[EnergyParametersConstantsBE.dt_ParameterName] = Math.Round(surfaceEA.dt, 3);
+            rowSurface[EnergyParametersConstantsBE.dt_ParameterName] = Math.Round(surfaceEA.dt, 3);
+            rowSurfaceType[EnergyParametersConstantsBE.ka_ParameterName] = Math.Round(surfaceEA.ka, 3);
+            rowSurface[EnergyParametersConstantsBE.ka_ParameterName] = Math.Round(surfaceEA.ka, 3);
+            rowSurfaceType[EnergyParametersConstantsBE.P_ParameterName] = Math.Round(surfaceEA.P, 3);
+            rowSurface[EnergyParametersConstantsBE.P_ParameterName] = Math.Round(surfaceEA.P, 3);
 
-            row["Material"] = surfaceEA.Material;
-            row1["Material"] = surfaceEA.Material;
+            rowSurfaceType["Material"] = surfaceEA.Material;
+            rowSurface["Material"] = surfaceEA.Material;
             double perimeter = MyUnit.CovertFromAPI(_document, UnitType.UT_Length, surfaceEA.Perimeter, 3);
-            row["Perimeter"] = perimeter;
-            row1["Perimeter"] = perimeter;
-            row["Type"] = surfaceEA.Type;
-            row1["Type"] = surfaceEA.Type;
-            dtSurfaceType.Rows.Add(row);
-            dtSurface.Rows.Add(row1);
+            rowSurfaceType["Perimeter"] = perimeter;
+            rowSurface["Perimeter"] = perimeter;
+            rowSurfaceType["Type"] = surfaceEA.Type;
+            rowSurface["Type"] = surfaceEA.Type;
+            dtSurfaceType.Rows.Add(rowSurfaceType);
+            dtSurface.Rows.Add(rowSurface);
         }
 
         /// <summary>
