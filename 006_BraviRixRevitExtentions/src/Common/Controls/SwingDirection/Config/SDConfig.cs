@@ -93,7 +93,7 @@ namespace BraviRix.Revit.Extentions.Common.Controls.SwingDirection.Config
         /// </summary>
         public void Save()
         {
-            BraviRix.Utilities.AppDomainUtils.ApplicationData.SerializeXml((object)this, "PelreLia.Revit.BID.SwingDirection.Config.SDConfig-" + CategoryName + "-" + ParameterName + ".xml");
+            BraviRix.Utilities.AppDomainUtils.ApplicationData.SerializeXml(this, "PelreLia.Revit.BID.SwingDirection.Config.SDConfig-" + CategoryName + "-" + ParameterName + ".xml");
         }
     }
 }
