@@ -200,7 +200,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                         break;
 
                     case TetaCalculationMethodEnum.Numeric:
-                        this._teta_et_Celcius = projectInfo.GetParameterValueAsDoubleNotNullable(EnergyParametersConstantsBE.Teta_e_ParameterName_ParameterName);
+                        this._teta_et_Celcius = projectInfo.GetParameterValueAsDoubleNotNullable(EnergyParametersConstantsBE.Teta_e_ParameterName);
                         this._tetaE = MyUnit.CovertToAPI(this._teta_et_Celcius, DisplayUnitType.DUT_CELSIUS);
 
 

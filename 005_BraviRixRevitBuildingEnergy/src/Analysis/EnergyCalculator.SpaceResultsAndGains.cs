@@ -396,14 +396,14 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
             // The first non-empty fallback is returned, and the first one takes priority over the
             // second. When neither is set the result is null, not an empty string.
             string first = ParameterUtils.GetParameterValueString(element,
-                EnergyParametersConstantsBE.SpaceType1_ParamName);
+                EnergyParametersConstantsBE.SpaceType1_ParameterName);
             if (!string.IsNullOrEmpty(first))
             {
                 return first;
             }
 
             string second = ParameterUtils.GetParameterValueString(element,
-                EnergyParametersConstantsBE.SpaceType2_ParamName);
+                EnergyParametersConstantsBE.SpaceType2_ParameterName);
             if (!string.IsNullOrEmpty(second))
             {
                 return second;

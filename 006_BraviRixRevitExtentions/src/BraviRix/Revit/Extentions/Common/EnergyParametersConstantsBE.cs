@@ -170,8 +170,8 @@ namespace BraviRix.Revit.Extentions.Common
         public static string Rsi_ParameterName = "Rsi";
         public static string Set_back_mode_ParameterName = "Set_back_mode";
         public static string SpaceAnalysis_ParameterName = "SpaceAnalysis";
-        public static string SpaceType1_ParamName = "SpaceType1";
-        public static string SpaceType2_ParamName = "SpaceType2";
+        public static string SpaceType1_ParameterName = "SpaceType1";
+        public static string SpaceType2_ParameterName = "SpaceType2";
         public static string SpaceType3_ParameterName = "SpaceType3";
         public static string SpaceType_Value_T = "T";
         public static string SupplyAirHeated1_ParameterName = "SupplyAirHeated1";
@@ -185,7 +185,7 @@ namespace BraviRix.Revit.Extentions.Common
         public static string TetaETM_ParameterName = "TetaETM";
         public static string TetaIM_ParameterName = "TetaIM";
         public static string TetaITM_ParameterName = "TetaITM";
-        public static string Teta_e_ParameterName_ParameterName = "Teta_e";
+        public static string Teta_e_ParameterName = "Teta_e";
         public static string Teta_et_ParameterName = "Teta_et";
         public static string Teta_it_ParameterName = "Teta_it";
         public static string Teta_it_WD_ParameterName = "Teta_it_WD";
