@@ -826,16 +826,16 @@ namespace BraviRix.Utilities.AppDomainUtils
         {
             try
             {
-                string olfPath = ApplicationData.GetFileName(pathOld, false);
+                string oldPath = ApplicationData.GetFileName(pathOld, false);
                 // The copy replaces the target only when the old file can be read, and
                 // copy-then-delete leaves the old file in place if the copy fails. A file renamed
                 // to its own name stays as it is. Errors are swallowed.
                 string newPath = ApplicationData.GetFileName(pathNew, false);
-                if (olfPath == newPath)
+                if (oldPath == newPath)
                     return;
-                File.Copy(olfPath, newPath, true);
+                File.Copy(oldPath, newPath, true);
 
-                File.Delete(olfPath);
+                File.Delete(oldPath);
             }
             catch (Exception ex)
             {
