@@ -37,10 +37,10 @@ namespace BraviRix.GeometryAnalyzer.Analyzers
       {
          var face = PartUtilities
             .GetPartFrontFace(fv.Normal, part);
-         var outerPart = BaseProfileManager.CalculateProfileFromFace(face);
+         var outerLoop = BaseProfileManager.CalculateProfileFromFace(face);
 
          innerLoops = BaseProfileManager.CalculateInnerLoopsFromFace(face);
-         return outerPart.ToList();
+         return outerLoop.ToList();
       }
       /// <summary>
       /// The front face is the one matched against fv.Normal, so a frame oriented the other way
@@ -48,9 +48,9 @@ namespace BraviRix.GeometryAnalyzer.Analyzers
       /// </summary>
       public static CurveArray GetPartOuterEdgeLoopCurveArray(Part part, FrameVectorBase fv)
       {
-         var pf = PartUtilities
+         var frontFace = PartUtilities
             .GetPartFrontFace(fv.Normal, part);
-         return BaseProfileManager.CalculateProfileFromFace(pf);
+         return BaseProfileManager.CalculateProfileFromFace(frontFace);
       }
    }
 }
