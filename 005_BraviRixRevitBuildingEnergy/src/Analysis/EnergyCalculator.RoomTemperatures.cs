@@ -25,7 +25,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
             // false instead of throwing.
             try
             {
-                double tetaE = 0;
+                double Fhg = 0;
                 // The progress total is qSpaces.Count() times cycleCount, yet each round advances
                 // it once per room id, so it only reaches full when each room id matches exactly
                 // one space.
@@ -74,7 +74,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                         catch
                         {
                         }
-                        if (!this.RecalculateUnheatedTeta4Space(spaces, this._listToRoom, tetaE, tetaParameterName, calculateSpaces))
+                        if (!this.RecalculateUnheatedTeta4Space(spaces, this._listToRoom, Fhg, tetaParameterName, calculateSpaces))
                         {
                             return false;
                         }

@@ -163,7 +163,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
             #endregion
 
             // Stays zero and is passed unchanged to every per-space call.
-            var mdif = 0d;
+            var Fhg = 0d;
 
             #region Calculation Section
 
@@ -211,7 +211,7 @@ namespace BraviRix.Revit.BuildingEnergy.Analysis
                     {
                     }
 
-                    if (!RecalculateUnheatedTeta4Space(curRoom, _listToRoom, mdif, tetaPN, isUsingDefaultParameterName)) return false;
+                    if (!RecalculateUnheatedTeta4Space(curRoom, _listToRoom, Fhg, tetaPN, isUsingDefaultParameterName)) return false;
                     Progress.ProgressNext();
                 }
                 // Regenerate after each pass so the next pass reads the temperatures just written.
